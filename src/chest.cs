@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// A chest on a tile.
+/// </summary>
+public class chest : baseObject {
+}

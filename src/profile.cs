@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The player's profile (staticLoader._gameProfile).
+/// </summary>
+public class profile {
+}

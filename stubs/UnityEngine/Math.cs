@@ -1,0 +1,270 @@
+// Stand-in for Unity's value types and maths: Vector2/3/4, Color, Quaternion, Mathf, Random.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Vector2
+	{
+		public float x;
+		public float y;
+
+		public Vector2(float x, float y)
+		{
+			this.x = x;
+			this.y = y;
+		}
+
+		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
+		public static Vector2 one { get { return new Vector2(1f, 1f); } }
+
+		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
+
+		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
+		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
+		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
+		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
+		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
+		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
+		public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).magnitude < 1e-5f; }
+		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
+
+		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
+		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
+
+		public override bool Equals(object other) { return other is Vector2 v && x == v.x && y == v.y; }
+		public override int GetHashCode() { return HashCode.Combine(x, y); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
+	}
+
+	public struct Vector3
+	{
+		public float x;
+		public float y;
+		public float z;
+
+		public Vector3(float x, float y, float z)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+		}
+
+		public Vector3(float x, float y)
+		{
+			this.x = x;
+			this.y = y;
+			z = 0f;
+		}
+
+		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
+		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
+
+		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+
+		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
+
+		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+		}
+
+		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
+		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
+		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
+		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
+		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
+		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
+
+		// Componentwise product and quotient (a zero divisor leaves the component at 0).
+		internal static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+		internal static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(div(a.x, b.x), div(a.y, b.y), div(a.z, b.z)); }
+		static float div(float a, float b) { return b == 0f ? 0f : a / b; }
+
+		public override bool Equals(object other) { return other is Vector3 v && x == v.x && y == v.y && z == v.z; }
+		public override int GetHashCode() { return HashCode.Combine(x, y, z); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
+	}
+
+	public struct Vector4
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+	}
+
+	public struct Color
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+
+		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+
+		public static Color Lerp(Color a, Color b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+		}
+
+		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
+		public static bool operator !=(Color x, Color y) { return !(x == y); }
+
+		public override bool Equals(object other) { return other is Color c && this == c; }
+		public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
+	}
+
+	/// <summary>A rotation. Rotations are stored but nothing turns by them (positions ignore them).</summary>
+	public struct Quaternion
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Quaternion(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+		/// <summary>Rotation by z degrees about z, then x about x, then y about y.</summary>
+		public static Quaternion Euler(float x, float y, float z)
+		{
+			double d = Math.PI / 360.0;
+			double sx = Math.Sin(x * d), cx = Math.Cos(x * d);
+			double sy = Math.Sin(y * d), cy = Math.Cos(y * d);
+			double sz = Math.Sin(z * d), cz = Math.Cos(z * d);
+			// q = qy * qx * qz
+			return new Quaternion(
+				(float)(cy * sx * cz + sy * cx * sz),
+				(float)(sy * cx * cz - cy * sx * sz),
+				(float)(cy * cx * sz - sy * sx * cz),
+				(float)(cy * cx * cz + sy * sx * sz));
+		}
+
+		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
+
+		/// <summary>The angles Euler would take to give this rotation, each in [0, 360).</summary>
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				double m12 = 2.0 * (y * z - w * x);
+				double ax, ay, az;
+				if (Math.Abs(m12) < 0.999999)
+				{
+					ax = Math.Asin(-m12);
+					ay = Math.Atan2(2.0 * (x * z + w * y), 1.0 - 2.0 * (x * x + y * y));
+					az = Math.Atan2(2.0 * (x * y + w * z), 1.0 - 2.0 * (x * x + z * z));
+				}
+				else
+				{
+					ax = m12 < 0 ? Math.PI / 2 : -Math.PI / 2;
+					ay = Math.Atan2(-2.0 * (x * z - w * y), 1.0 - 2.0 * (y * y + z * z));
+					az = 0;
+				}
+				return new Vector3(degrees(ax), degrees(ay), degrees(az));
+			}
+		}
+
+		static float degrees(double rad)
+		{
+			double d = rad * 180.0 / Math.PI;
+			d = Math.Round(d, 4) % 360.0;
+			if (d < 0) d += 360.0;
+			return (float)d;
+		}
+
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+	}
+
+	public static class Mathf
+	{
+		public const float PI = (float)Math.PI;
+		public const float Infinity = float.PositiveInfinity;
+
+		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
+		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		// Halves go to the even number, as in the engine.
+		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int i) { return Math.Abs(i); }
+		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+	}
+
+	/// <summary>Random numbers from one System.Random, reseeded through seed (Host.Reset seeds 0).</summary>
+	public static class Random
+	{
+		static int _seed;
+		static System.Random rng = new System.Random(0);
+
+		public static int seed
+		{
+			get { return _seed; }
+			set
+			{
+				_seed = value;
+				rng = new System.Random(value);
+			}
+		}
+
+		/// <summary>A number in [0, 1].</summary>
+		public static float value { get { return (float)rng.NextDouble(); } }
+
+		/// <summary>A number in [min, max); min when max &lt;= min.</summary>
+		public static int Range(int min, int max)
+		{
+			if (max <= min) return min;
+			return rng.Next(min, max);
+		}
+
+		/// <summary>A number in [min, max].</summary>
+		public static float Range(float min, float max)
+		{
+			return min + (max - min) * value;
+		}
+	}
+}

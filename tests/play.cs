@@ -1,0 +1,29 @@
+// Drives the game through the example host, as a player would: each test starts a level with its
+// own saved progress and feeds the host's input lines.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class play
+{
+	/// <summary>Starts level n afresh with an empty saved progress of its own.</summary>
+	public static void start(int level)
+	{
+		Host.Reset();
+		Host.playerPrefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+		Host.platform = RuntimePlatform.LinuxPlayer;
+		Host.internetReachable = true;
+		Program.Start(level);
+	}
+
+	/// <summary>Carries out the host's input lines and returns what they printed.</summary>
+	public static string run(string lines)
+	{
+		StringWriter w = new StringWriter();
+		Program.Run(new StringReader(lines.Replace(';', '\n')), w);
+		return w.ToString();
+	}
+}
