@@ -59,7 +59,7 @@ public class gameState : MonoBehaviour {
 	public bool isGamePaused = false;
 
 	// version and player
-	public float verNum;
+	public float verNum = 1.2f;
 	public string userID;
 
 	// hero
@@ -105,35 +105,100 @@ public class gameState : MonoBehaviour {
 
 	public bool[] monsterDescriptionCheck;					// by monster numDescID: description already shown
 
-	public soundPool audioPool;
+	public soundPool audioPool = new soundPool();
 	public pauseHandeler tempPauseHandler;
 
 	//###################################################################
 	// CLASS METHODS
 	//###################################################################
 
-	public void startState() {
-		throw new NotImplementedException();
+	void Awake() {
+		Messenger.AddListener<bool>("gamePaused", pauseHandler);
 	}
 
+	void pauseHandler(bool paused) {
+		isGamePaused = paused;
+	}
+
+	/// <summary>
+	/// Loads the saved progress. A version other than the saved one broadcasts "NewVersion".
+	/// </summary>
+	public void startState() {
+		if (!PlayerPrefs.HasKey("userID"))
+			PlayerPrefs.SetString("userID", "player" + UnityEngine.Random.Range(1000, 10000));
+		userID = PlayerPrefs.GetString("userID");
+		currentDungeonLevel = PlayerPrefs.GetInt("dungeonLevel", 1);
+		monstersKilledNum = PlayerPrefs.GetInt("monstersKilledNum", 0);
+		chestOpenedNum = PlayerPrefs.GetInt("chestOpenedNum", 0);
+		coins = PlayerPrefs.GetInt("coins", 0);
+		firstTime = PlayerPrefs.GetInt("firstTime", 1);
+		startDungeon = PlayerPrefs.GetInt("startDungeon", 1);
+		lastDungeon = PlayerPrefs.GetInt("lastDungeon", 0);
+		heroStatue = new heroStatueStruct(heroType, PlayerPrefs.GetInt("statueHp", 0), PlayerPrefs.GetInt("statueAt", 0), PlayerPrefs.GetInt("statueCoins", 0));
+		if (mainMenu.use != null) {
+			mainMenu.use.SetGreetings();
+			mainMenu.use.chestOpenedNum = chestOpenedNum;
+		}
+		if (PlayerPrefs.GetFloat("verNum", 0) != verNum) {
+			PlayerPrefs.SetFloat("verNum", verNum);
+			Messenger.Broadcast("NewVersion");
+		}
+	}
+
+	/// <summary>
+	/// The full version is a purchase in the app store.
+	/// </summary>
 	public bool checkForGameUpgrade() {
-		throw new NotImplementedException();
+		return Store.IsPurchased("full_version");
 	}
 
 	public bool checkInternetConnectionForIOS() {
-		throw new NotImplementedException();
+		return Application.internetReachability != NetworkReachability.NotReachable;
 	}
 
 	public void SavePrefs() {
-		throw new NotImplementedException();
+		PlayerPrefs.SetInt("dungeonLevel", currentDungeonLevel);
+		PlayerPrefs.SetInt("monstersKilledNum", monstersKilledNum);
+		PlayerPrefs.SetInt("chestOpenedNum", chestOpenedNum);
+		PlayerPrefs.SetInt("coins", coins);
+		PlayerPrefs.SetInt("startDungeon", startDungeon);
+		PlayerPrefs.SetInt("lastDungeon", lastDungeon);
+		PlayerPrefs.SetInt("statueHp", heroStatue.hp);
+		PlayerPrefs.SetInt("statueAt", heroStatue.at);
+		PlayerPrefs.SetInt("statueCoins", heroStatue.coins);
 	}
 
+	/// <summary>
+	/// Ends a run: the run's values go back to their start.
+	/// </summary>
 	public void ClearData() {
-		throw new NotImplementedException();
+		tempDungeonNum = 0;
+		tempHp = 0;
+		tempStr = 0;
+		hp = 0;
+		str = 0;
+		questCompleted = 0;
+		cellsOpened = 0;
+		trapsFallen = 0;
+		salvageNum = 0;
+		looterNum = 0;
+		allyFind = 0;
+		masterArena = 0;
+		scrollsUsed = 0;
+		monstersKilled = 0;
+		tempBlueCrystalls = 0;
+		tempRedCrystalls = 0;
+		tempYellowCrystalls = 0;
+		actionBarCells.Clear();
 	}
 
+	/// <summary>
+	/// Erases the saved progress and loads the values of a new player.
+	/// </summary>
 	public void ErasePrefs() {
-		throw new NotImplementedException();
+		PlayerPrefs.DeleteAll();
+		ClearData();
+		startState();
 	}
 
 	public IEnumerator NextLevel() {

@@ -3,14 +3,37 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The game's loaded resources by name: sounds, menus, effects, enemies, loot and descriptions.
+/// The tables of assets load each entry from Assets/Resources/<folder>/<name> the first time it is
+/// asked for; a sound with no file is a blank clip of that name.
 /// </summary>
 public static class res {
-	public static Dictionary<string, AudioClip> music = new Dictionary<string, AudioClip>();
-	public static Dictionary<string, GameObject> menus = new Dictionary<string, GameObject>();
-	public static Dictionary<string, GameObject> fxs = new Dictionary<string, GameObject>();
-	public static Dictionary<string, GameObject> enemies = new Dictionary<string, GameObject>();
-	public static Dictionary<string, GameObject> tempObjects = new Dictionary<string, GameObject>();
+	public static table<AudioClip> music = new table<AudioClip>("sounds/");
+	public static table<GameObject> menus = new table<GameObject>("menus/");
+	public static table<GameObject> fxs = new table<GameObject>("fxs/");
+	public static table<GameObject> enemies = new table<GameObject>("enemies/");
+	public static table<GameObject> tempObjects = new table<GameObject>("tempObjects/");
 	public static Dictionary<string, item_loot> items_loot = new Dictionary<string, item_loot>();
 	public static Dictionary<string, miniAchievement> ma_description = new Dictionary<string, miniAchievement>();
 	public static Dictionary<string, facebookHeroRes> facebookHero_dict = new Dictionary<string, facebookHeroRes>();
+
+	public class table<T> : Dictionary<string, T> where T : Object {
+		string folder;
+
+		public table(string folder) {
+			this.folder = folder;
+		}
+
+		public new T this[string name] {
+			get {
+				T value;
+				if (!TryGetValue(name, out value)) {
+					value = Resources.Load(folder + name, typeof(T)) as T;
+					if (value == null)
+						throw new KeyNotFoundException("no resource " + folder + name);
+					Add(name, value);
+				}
+				return value;
+			}
+		}
+	}
 }

@@ -1,12 +1,15 @@
 using UnityEngine;
-using System;
 using System.Collections;
 
 /// <summary>
 /// Music and sound effects. One instance, created on first use and kept across scene loads, so the
-/// soundtrack plays on from one level to the next.
+/// soundtrack plays on from one level to the next. Muted, nothing is played.
 /// </summary>
 public class soundManager : MonoBehaviour {
+
+	//###################################################################
+	// CLASS MEMBERS
+	//###################################################################
 
 	public enum MUSICROOM {
 		menu
@@ -25,25 +28,62 @@ public class soundManager : MonoBehaviour {
 		}
 	}
 
-	public bool mute = false;
+	private bool _mute;
 	public AudioSource _audioSorce;							// music source
 
-	public IEnumerator playSound(AudioClip clip) {
-		throw new NotImplementedException();
+	public bool mute {
+		get { return _mute; }
+		set {
+			_mute = value;
+			_audioSorce.mute = value;
+		}
+	}
+
+	//###################################################################
+	// CLASS METHODS
+	//###################################################################
+
+	void Awake() {
+		_audioSorce = gameObject.AddComponent<AudioSource>();
 	}
 
 	/// <summary>
-	/// Plays clip on an object of its own and returns it; gameState.audioPool takes it back.
+	/// Plays clip once on a source of the audio pool and gives the source back when it ends.
+	/// </summary>
+	public IEnumerator playSound(AudioClip clip) {
+		if (mute)
+			yield break;
+		GameObject o = playSound(clip, false);
+		yield return new WaitForSeconds(clip.length);
+		yield return 0;
+		gameState.Instance.audioPool.Unspawn(o);
+	}
+
+	/// <summary>
+	/// Plays clip on a source of the audio pool and returns it; gameState.audioPool takes it back.
 	/// </summary>
 	public GameObject playSound(AudioClip clip, bool loop) {
-		throw new NotImplementedException();
+		return gameState.Instance.audioPool.Spawn(clip, loop, mute);
 	}
 
 	public void playMusic(MUSICROOM room) {
-		throw new NotImplementedException();
+		_audioSorce.clip = res.music[room.ToString()];
+		_audioSorce.loop = true;
+		_audioSorce.volume = 1f;
+		_audioSorce.Play();
 	}
 
+	/// <summary>
+	/// Starts clip as the music and brings its volume from one value to the other over time.
+	/// </summary>
 	public IEnumerator switchFadeMusic(float from, float to, AudioClip clip, float time) {
-		throw new NotImplementedException();
+		_audioSorce.clip = clip;
+		_audioSorce.volume = from;
+		_audioSorce.Play();
+		for (float t = 0; t < time; t += Time.deltaTime) {
+			_audioSorce.volume = Mathf.Lerp(from, to, t / time);
+			yield return 0;
+		}
+		_audioSorce.volume = to;
 	}
 }
