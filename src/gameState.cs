@@ -201,8 +201,18 @@ public class gameState : MonoBehaviour {
 		startState();
 	}
 
+	/// <summary>
+	/// Loads the dungeon and, once it is loaded, builds the next dungeon of the run and starts it.
+	/// </summary>
 	public IEnumerator NextLevel() {
-		throw new NotImplementedException();
+		Application.LoadLevel(2);
+		yield return 0;
+		dungeonManager manager = dungeonManager.use;
+		manager.dGClass.createDungeon();
+		yield return manager.StartCoroutine(manager.dGClass.SetExit());
+		yield return manager.StartCoroutine(manager.dGClass.generateDungeon());
+		yield return manager.StartCoroutine(guiController.use.StartGUI());
+		yield return manager.StartCoroutine(manager.GameStartHandler());
 	}
 
 	public IEnumerator startGameGromTutorial() {
