@@ -9,13 +9,15 @@ using Xunit;
 
 public static class play
 {
-	/// <summary>Starts level n afresh with an empty saved progress of its own.</summary>
-	public static void start(int level)
+	/// <summary>Starts level n afresh with a saved progress of its own, empty but for what before saves.</summary>
+	public static void start(int level, Action before = null)
 	{
 		Host.Reset();
 		Host.playerPrefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
 		Host.platform = RuntimePlatform.LinuxPlayer;
 		Host.internetReachable = true;
+		if (before != null)
+			before();
 		Program.Start(level);
 	}
 
