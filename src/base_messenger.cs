@@ -16,7 +16,7 @@ public class base_messenger : MonoBehaviour {
 			}
 		}
 
-		dungeonGenerator.use.StartCoroutine(soundManager.Instance.playSound(res.music["scroll"]));
+		gameState.Instance.StartCoroutine(soundManager.Instance.playSound(res.music["scroll"]));
 
 		yield return StartCoroutine(tween.use.Slide(menu.transform, transform.position.y+600f, transform.position.y+100f, 0.05f, tween.SIDE.VERT));
 		yield return 0;

@@ -114,6 +114,7 @@ public class gameState : MonoBehaviour {
 
 	void Awake() {
 		Messenger.AddListener<bool>("gamePaused", pauseHandler);
+		Messenger.AddListener("startGame", startGame);
 	}
 
 	void pauseHandler(bool paused) {
@@ -134,6 +135,7 @@ public class gameState : MonoBehaviour {
 		firstTime = PlayerPrefs.GetInt("firstTime", 1);
 		startDungeon = PlayerPrefs.GetInt("startDungeon", 1);
 		lastDungeon = PlayerPrefs.GetInt("lastDungeon", 0);
+		playerHero = new heroRes(heroType);
 		heroStatue = new heroStatueStruct(heroType, PlayerPrefs.GetInt("statueHp", 0), PlayerPrefs.GetInt("statueAt", 0), PlayerPrefs.GetInt("statueCoins", 0));
 		if (mainMenu.use != null) {
 			mainMenu.use.SetGreetings();
@@ -215,8 +217,28 @@ public class gameState : MonoBehaviour {
 		yield return manager.StartCoroutine(manager.GameStartHandler());
 	}
 
+	/// <summary>
+	/// The start buttons of the hero screen and the map: the tutorial while firstTime is set (it
+	/// ends in startGameGromTutorial), else the run.
+	/// </summary>
+	void startGame() {
+		if (firstTime != 0) {
+			Vector3 cam = Camera.main.transform.position;
+			Instantiate(res.menus["tutorial"], new Vector3(cam.x + 320, cam.y + 480, -5), Quaternion.identity);
+		} else
+			StartCoroutine(startGameGromTutorial());
+	}
+
+	/// <summary>
+	/// Starts a run at the start dungeon with the hero's hearts and attack and the run's counters
+	/// at 0.
+	/// </summary>
 	public IEnumerator startGameGromTutorial() {
-		throw new NotImplementedException();
+		ClearData();
+		tempDungeonNum = startDungeon;
+		hp = playerHero.hearts;
+		str = playerHero.attack;
+		yield return StartCoroutine(NextLevel());
 	}
 
 	public IEnumerator showObject(item_loot item, Vector3 pos) {
@@ -227,7 +249,20 @@ public class gameState : MonoBehaviour {
 		throw new NotImplementedException();
 	}
 
-	public IEnumerator counter(int from, tk2dTextMesh text, int to, Vector2 scale) {
-		throw new NotImplementedException();
+	/// <summary>
+	/// Counts text from one value to the other (the new value, to, comes first) in half a second;
+	/// meanwhile the text's scale goes from scale.x to scale.y.
+	/// </summary>
+	public IEnumerator counter(int to, tk2dTextMesh text, int from, Vector2 scale) {
+		for (float t = 0; t <= 0.5f; t += Time.deltaTime) {
+			float k = t / 0.5f;
+			text.text = Mathf.RoundToInt(Mathf.Lerp(from, to, k)).ToString();
+			text.scale = Vector3.one * Mathf.Lerp(scale.x, scale.y, k);
+			text.Commit();
+			yield return 0;
+		}
+		text.text = to.ToString();
+		text.scale = Vector3.one * scale.y;
+		text.Commit();
 	}
 }
