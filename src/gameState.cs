@@ -239,6 +239,7 @@ public class gameState : MonoBehaviour {
 		hp = playerHero.hearts;
 		str = playerHero.attack;
 		yield return StartCoroutine(NextLevel());
+		rateManager.use.gameCounts++;
 	}
 
 	public IEnumerator showObject(item_loot item, Vector3 pos) {

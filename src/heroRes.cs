@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.IO;
 using System.Collections.Generic;
 
 /// <summary>
@@ -39,7 +38,7 @@ public class heroRes {
 
 	public heroRes(gameState.HEROTYPE_ENUM heroType) {
 		heroID = heroType.ToString();
-		foreach (string line in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", "skills.txt"))) {
+		foreach (string line in ((TextAsset)Resources.Load("skills", typeof(TextAsset))).text.Split('\n')) {
 			string[] f = line.Split('|');
 			if (line.StartsWith("#") || f.Length < 4 || f[1] != heroID) continue;
 			if (f[0] == "hero") {

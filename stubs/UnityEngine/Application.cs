@@ -209,6 +209,12 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>Stand-in for Unity's TextAsset: the text of a file in Resources, loaded with Resources.Load(path, typeof(TextAsset)).</summary>
+	public class TextAsset : Object
+	{
+		public string text { get; internal set; }
+	}
+
 	/// <summary>
 	/// Resources.Load reads AppContext.BaseDirectory/Assets/Resources/&lt;path&gt;.txt as a prefab
 	/// template (one per path, never in the scene). Art with no file is blank: see Load(path, type).
@@ -247,6 +253,11 @@ namespace UnityEngine
 		{
 			Type type = systemTypeInstance;
 			if (type == typeof(Object)) return Load(path);
+			if (type == typeof(TextAsset))
+			{
+				string f = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", path + ".txt");
+				return File.Exists(f) ? new TextAsset { name = path, text = File.ReadAllText(f) } : null;
+			}
 			GameObject t = template(path);
 			bool art = IsArt(type);
 			if (t == null && art && typeof(Component).IsAssignableFrom(type))
