@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.Collections;
 
 /// <summary>
@@ -12,33 +11,64 @@ public class baseObject : MonoBehaviour {
 	public bool isClicked = false;
 	public bool isActive = false;
 
+	/// <summary>
+	/// The object's own sprite, unless one is given.
+	/// </summary>
 	public virtual void Awake() {
-		throw new NotImplementedException();
+		if (selfSprite == null)
+			selfSprite = GetComponent<tk2dBaseSprite>();
 	}
 
 	public virtual void OnEnable() {
-		throw new NotImplementedException();
 	}
 
 	public virtual IEnumerator clicked() {
-		throw new NotImplementedException();
+		yield return 0;
 	}
 
+	/// <summary>
+	/// Waits for taps on the object's own collider while the game is not paused; each one runs
+	/// clicked to its end before the next tap counts.
+	/// </summary>
 	public IEnumerator coClick() {
-		throw new NotImplementedException();
+		while (true) {
+			if (Input.GetMouseButtonDown(0) && !dungeonManager.isGamePaused) {
+				RaycastHit hit;
+				if (collider.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity))
+					yield return StartCoroutine(clicked());
+			}
+			yield return 0;
+		}
 	}
 
 	// animations
 
+	/// <summary>
+	/// The object springs up when it shows.
+	/// </summary>
 	public IEnumerator animHandle() {
-		throw new NotImplementedException();
+		selfSprite.scale = new Vector3(0.5f, 0.5f, 0.5f);
+		yield return StartCoroutine(tween.use.ScaleSprite(selfSprite, 1.1f, 0.15f, tween.OBJSTATE.None));
+		yield return StartCoroutine(tween.use.ScaleSprite(selfSprite, 1f, 0.1f, tween.OBJSTATE.None));
 	}
 
+	/// <summary>
+	/// A treasure glints now and then.
+	/// </summary>
 	public IEnumerator spriteAnimHandle() {
-		throw new NotImplementedException();
+		while (true) {
+			yield return new WaitForSeconds(Random.Range(1.5f, 4f));
+			yield return StartCoroutine(tween.use.colorChange(selfSprite, new Color(1f, 1f, 0.7f, 1f), 0.1f));
+			yield return StartCoroutine(tween.use.colorChange(selfSprite, new Color(1f, 1f, 1f, 1f), 0.2f));
+		}
 	}
 
+	/// <summary>
+	/// The flash of a tapped object, before it gives what it holds.
+	/// </summary>
 	public IEnumerator animClickGlow() {
-		throw new NotImplementedException();
+		StartCoroutine(tween.use.colorChange(selfSprite, new Color(1f, 1f, 0.7f, 1f), 0.1f));
+		yield return StartCoroutine(tween.use.ScaleSprite(selfSprite, 1.3f, 0.1f, tween.OBJSTATE.None));
+		yield return StartCoroutine(tween.use.ScaleSprite(selfSprite, 1f, 0.1f, tween.OBJSTATE.None));
 	}
 }

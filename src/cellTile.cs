@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// One tile of the dungeon grid: its cell object, what it holds, and whether it is opened,
@@ -62,117 +63,204 @@ public class cellTile {
 		this.column = column;
 		this.biomType = biom;
 		this.arena = arena;
+		hp = 1;
+		// taps and runes read the tile's index back from the cell's name
+		cellObj.name = "cell_" + id;
+		selfSprite = cellObj.GetComponent<tk2dSprite>();
+		sprOpenedTileID = "biom_1_cellOpened";
 	}
 
+	/// <summary>
+	/// Opens the tile as the player's move: shows what it holds (an empty tile joins the player's
+	/// open tiles) and makes its neighbours passable. A tough block only gives way on the next tap.
+	/// </summary>
 	public void Open() {
-		throw new NotImplementedException();
+		if (hp > 1) {
+			hp--;
+			return;
+		}
+		opened = true;
+		selfSprite.spriteId = selfSprite.GetSpriteIdByName(sprOpenedTileID);
+		gameState.Instance.cellsOpened++;
+		if (container != null) {
+			container.SetActive(true);
+			bsObjScript.StartCoroutine(bsObjScript.coClick());
+		}
+		if (!filled)
+			playerManager.use.openTilesList.Add(this);
+		passibleHandler();
+		Messenger.Broadcast("makeMove_en");
+	}
+
+	/// <summary>
+	/// The tiles beside this one (not across corners), found by row and column.
+	/// </summary>
+	List<cellTile> neighbours() {
+		return dungeonManager.use.TileList.FindAll(t => Math.Abs(t.row - row) + Math.Abs(t.column - column) == 1);
+	}
+
+	/// <summary>
+	/// Puts an instance of prefab on the tile and joins it to the tile. The prefabs of things that
+	/// wait under a closed tile are inactive, so the object shows when Open activates it.
+	/// </summary>
+	void place(GameObject prefab, CONTAINS contains) {
+		Vector3 pos = selfObject.transform.position;
+		// in front of the tiles, the lower rows nearer
+		container = UnityEngine.Object.Instantiate(prefab, new Vector3(pos.x, pos.y, 50 + row * 2), Quaternion.identity) as GameObject;
+		bsObjScript = container.GetComponent<baseObject>();
+		bsObjScript.parentTile = this;
+		_contains = contains;
+		filled = true;
+	}
+
+	/// <summary>
+	/// Takes the tile for a piece that has no object placed with it.
+	/// </summary>
+	void reserve(CONTAINS contains) {
+		_contains = contains;
+		filled = true;
 	}
 
 	// filling
 
 	public void AddExit() {
-		throw new NotImplementedException();
+		place(dungeonGenerator.use.exitPrefab, CONTAINS.exit);
+		dungeonManager.use.exitCellTemp = this;
 	}
 
 	public void AddRostrum() {
-		throw new NotImplementedException();
+		reserve(CONTAINS.questObject);
 	}
 
 	public void AddBoss() {
-		throw new NotImplementedException();
+		reserve(CONTAINS.nothing);
 	}
 
 	public void AddPesant() {
-		throw new NotImplementedException();
+		reserve(CONTAINS.questObject);
 	}
 
 	public void AddPlayerStatue() {
-		throw new NotImplementedException();
+		reserve(CONTAINS.nothing);
 	}
 
+	/// <summary>
+	/// A stone: shown at once, and its tile never becomes passable.
+	/// </summary>
 	public void AddStop() {
-		throw new NotImplementedException();
+		place(dungeonGenerator.use.biomStopPrefab, CONTAINS.biomStop);
 	}
 
 	public void AddMonster() {
-		throw new NotImplementedException();
+		place(dungeonGenerator.use.monsterPrefab, CONTAINS.monster);
+		container.name = "mMan_ " + id;
+		dungeonManager.use.allMobs.Add(container.GetComponent<monster>());
 	}
 
 	public void AddPot() {
-		throw new NotImplementedException();
+		place(dungeonGenerator.use.potPrefab, CONTAINS.nothing);
 	}
 
 	public void AddShop() {
-		throw new NotImplementedException();
+		reserve(CONTAINS.nothing);
 	}
 
 	public void AddMonsterPit() {
-		throw new NotImplementedException();
+		reserve(CONTAINS.nothing);
 	}
 
 	public void AddTrap() {
-		throw new NotImplementedException();
+		place(dungeonGenerator.use.trapPrefab, CONTAINS.trap);
 	}
 
 	public void AddSlt() {
-		throw new NotImplementedException();
+		place(dungeonGenerator.use.slotPrefab, CONTAINS.nothing);
 	}
 
 	public void AddSpirit() {
-		throw new NotImplementedException();
+		reserve(CONTAINS.nothing);
 	}
 
 	public void AddSword() {
-		throw new NotImplementedException();
+		place(dungeonGenerator.use.attackPrefab, CONTAINS.nothing);
+		consumable = true;
 	}
 
 	public void AddHeart() {
-		throw new NotImplementedException();
+		place(dungeonGenerator.use.heartPrefab, CONTAINS.nothing);
+		consumable = true;
 	}
 
 	public void AddGold() {
-		throw new NotImplementedException();
+		place(dungeonGenerator.use.goldPrefab, CONTAINS.nothing);
+		consumable = true;
 	}
 
 	public void AddLootBag() {
-		throw new NotImplementedException();
+		reserve(CONTAINS.lootBag);
 	}
 
 	public void AddAnvil() {
-		throw new NotImplementedException();
+		reserve(CONTAINS.nothing);
 	}
 
 	public void AddArenaChest() {
-		throw new NotImplementedException();
+		reserve(CONTAINS.chest);
 	}
 
 	public void AddArenaMonster() {
-		throw new NotImplementedException();
+		reserve(CONTAINS.nothing);
 	}
 
+	/// <summary>
+	/// A tough block takes one more tap to open.
+	/// </summary>
 	public void toughBlock() {
-		throw new NotImplementedException();
+		hp = 2;
 	}
 
 	// blocking by monsters
 
+	/// <summary>
+	/// A monster beside a closed tile keeps it from opening and marks it. The monster keeps the
+	/// tile and its mark in step, in blockedArea and markPrefabs.
+	/// </summary>
 	public void blockedFunc(monster m) {
-		throw new NotImplementedException();
+		if (opened)
+			return;
+		blocked = true;
+		m.blockedArea.Add(this);
+		Vector3 pos = selfObject.transform.position;
+		m.markPrefabs.Add(UnityEngine.Object.Instantiate(dungeonGenerator.use.markPrefab, new Vector3(pos.x, pos.y, 5), Quaternion.identity) as GameObject);
 	}
 
 	public void deblockedFunc() {
-		throw new NotImplementedException();
+		blocked = false;
 	}
 
+	/// <summary>
+	/// The melee monster on this tile blocks the tiles around it.
+	/// </summary>
 	public void monsterBlock() {
-		throw new NotImplementedException();
+		monster m = container.GetComponent<monster>();
+		if (m.weaponType != monster.WEAPONTYPE.ranged)
+			m.CheckCells();
 	}
 
+	/// <summary>
+	/// The tiles beside this one become passable; stones never do.
+	/// </summary>
 	public void passibleHandler() {
-		throw new NotImplementedException();
+		foreach (cellTile t in neighbours())
+			if (t._contains != CONTAINS.biomStop)
+				t.passible = true;
 	}
 
+	/// <summary>
+	/// The tile an archer left from an ambush opens the way around it.
+	/// </summary>
 	public void passibleHandlerArcherException() {
-		throw new NotImplementedException();
+		if (openedFromAmbush)
+			passibleHandler();
 	}
 }

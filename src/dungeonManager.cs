@@ -500,7 +500,7 @@ public class dungeonManager : MonoBehaviour {
         // A new key object is made for each level and parked off-screen at x = -9999 until
         // createKey moves it into view.
         key = new keyStruct("key");
-        playerManager.use.StartCoroutine(playerManager.use.coTileClick());   
+        playerManager.use.StartCoroutine(coTileClick());   
         if (guiController.use.IfItemExists(item_loot.TYPE.lantern_type)){
             Messenger.CoBroadcast("lantern_type");  
         }
@@ -538,7 +538,7 @@ public class dungeonManager : MonoBehaviour {
         playerManager.use.currentTile.Open();
         ShowDoor();
         key = new keyStruct("key");
-        playerManager.use.StartCoroutine(playerManager.use.coTileClick());
+        playerManager.use.StartCoroutine(coTileClick());
 
         // The fallen-hero note is skipped on dungeon 1. Resetting lastDungeon to 0 makes it show
         // only once.

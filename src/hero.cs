@@ -20,12 +20,47 @@ public class hero : MonoBehaviour {
 	public string skill1ID;										// playerHero.skills keys
 	public string skill3ID;
 
-	public IEnumerator PlayAnim(ANIMTYPE type) {
-		throw new NotImplementedException();
+	void Awake() {
+		selfTransform = transform;
+		gameState.Instance.hScript = this;
 	}
 
+	/// <summary>
+	/// Comes into the dungeon with the run's hearts and attack, and from then on watches the hearts.
+	/// </summary>
+	void Start() {
+		dungeonManager.use.heroEvent += heartsChanged;
+		dungeonManager.use.heartAmount = gameState.Instance.hp;
+		dungeonManager.use.baseAt = gameState.Instance.str;
+	}
+
+	/// <summary>
+	/// With no hearts left the hero perishes and the run ends, once.
+	/// </summary>
+	void heartsChanged() {
+		if (perished || dungeonManager.use.heartAmount > 0)
+			return;
+		perished = true;
+		dungeonManager.use.GameOver();
+	}
+
+	/// <summary>
+	/// Plays the animation to its end, then the hero stands idle again.
+	/// </summary>
+	public IEnumerator PlayAnim(ANIMTYPE type) {
+		animation.Play(type.ToString());
+		animation.PlayQueued(ANIMTYPE._Idle.ToString());
+		yield return new WaitForSeconds(animation[type.ToString()].length);
+	}
+
+	/// <summary>
+	/// Tints the hero for a moment.
+	/// </summary>
 	public IEnumerator blink(Color color, float time) {
-		throw new NotImplementedException();
+		tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
+		sprite.color = color;
+		yield return new WaitForSeconds(time);
+		sprite.color = new Color(1, 1, 1, 1);
 	}
 
 	public IEnumerator firstStrikeBoost() {

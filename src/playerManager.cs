@@ -1,10 +1,8 @@
 using UnityEngine;
-using System;
-using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// The player's side of the dungeon: the tile the hero is on, the opened tiles and the tile clicks.
+/// The player's side of the dungeon: the tile the hero is on and the opened tiles that hold nothing.
 /// </summary>
 public class playerManager : MonoBehaviour {
 	public static playerManager use;
@@ -14,9 +12,5 @@ public class playerManager : MonoBehaviour {
 
 	void Awake() {
 		use = this;
-	}
-
-	public IEnumerator coTileClick() {
-		throw new NotImplementedException();
 	}
 }
