@@ -21,6 +21,22 @@ public static class play
 		Program.Start(level);
 	}
 
+	/// <summary>
+	/// Starts a run as a returning player does: the main menu, the hero screen and its start
+	/// button, with Random seeded; the first dungeon is number dungeon. Returns once the dungeon
+	/// has started.
+	/// </summary>
+	public static void dungeon(int dungeon, int seed)
+	{
+		start(0, () => {
+			PlayerPrefs.SetInt("firstTime", 0);
+			PlayerPrefs.SetInt("startDungeon", dungeon);
+		});
+		run("wait 3;tap 320 520;wait 1");
+		UnityEngine.Random.seed = seed;
+		run("tap 320 120;wait 2.5");
+	}
+
 	/// <summary>Carries out the host's input lines and returns what they printed.</summary>
 	public static string run(string lines)
 	{
