@@ -131,4 +131,12 @@ public class mainMenuTests
 		Assert.Contains("Like us on Facebook", play.run("wait 3;show"));
 		Assert.Empty(Host.errors);
 	}
+
+	[Fact]
+	public void aRunStartedCountsAsAGamePlayed()
+	{
+		play.dungeon(1, 1, () => saved(4));
+		Assert.Equal(5, PlayerPrefs.GetInt("gameCounts", 0));
+		Assert.Contains("Like us on Facebook", play.run("show"));
+	}
 }

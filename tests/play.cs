@@ -26,11 +26,13 @@ public static class play
 	/// button, with Random seeded; the first dungeon is number dungeon. Returns once the dungeon
 	/// has started.
 	/// </summary>
-	public static void dungeon(int dungeon, int seed)
+	public static void dungeon(int dungeon, int seed, Action before = null)
 	{
 		start(0, () => {
 			PlayerPrefs.SetInt("firstTime", 0);
 			PlayerPrefs.SetInt("startDungeon", dungeon);
+			if (before != null)
+				before();
 		});
 		run("wait 3;tap 320 520;wait 1");
 		UnityEngine.Random.seed = seed;
