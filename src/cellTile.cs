@@ -197,7 +197,7 @@ public class cellTile {
 	}
 
 	public void AddLootBag() {
-		reserve(CONTAINS.lootBag);
+		place(dungeonGenerator.use.lootBagPrefab, CONTAINS.lootBag);
 	}
 
 	public void AddAnvil() {

@@ -242,8 +242,18 @@ public class gameState : MonoBehaviour {
 		rateManager.use.gameCounts++;
 	}
 
+	/// <summary>
+	/// Shows an item just taken at pos: its picture grows and fades while its name rises.
+	/// </summary>
 	public IEnumerator showObject(item_loot item, Vector3 pos) {
-		throw new NotImplementedException();
+		GameObject o = Instantiate(Resources.Load("sprObj"), new Vector3(pos.x, pos.y, -9), Quaternion.identity) as GameObject;
+		o.layer = dungeonManager.guiLayerId;
+		tk2dSprite spr = o.GetComponent<tk2dSprite>();
+		spr.spriteId = spr.GetSpriteIdByName(item.sprID);
+		guiController.use.StartCoroutine(guiController.use.showTextSplash(pos, item.nameID));
+		yield return StartCoroutine(tween.use.ScaleSprite(spr, 2f, 0.3f));
+		yield return StartCoroutine(tween.use.alpha(spr, 0f, 0.3f));
+		Destroy(o);
 	}
 
 	public void showDescription(int numDescID, string descID, GameObject descPic) {

@@ -63,11 +63,29 @@ public class hero : MonoBehaviour {
 		sprite.color = new Color(1, 1, 1, 1);
 	}
 
+	/// <summary>
+	/// The first strike rune: the hero glows until the next strike, which battleManager makes
+	/// first and then clears runes.usingFirstStrike.
+	/// </summary>
 	public IEnumerator firstStrikeBoost() {
-		throw new NotImplementedException();
+		tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
+		while (runes.use.usingFirstStrike) {
+			sprite.color = new Color(0.6f, 0.8f, 1f, 1f);
+			yield return 0;
+		}
+		sprite.color = new Color(1, 1, 1, 1);
 	}
 
+	/// <summary>
+	/// The power rune: the hero glows until the next strike, which battleManager makes stronger
+	/// and then clears runes.usingPowerBoost.
+	/// </summary>
 	public IEnumerator powerBoost() {
-		throw new NotImplementedException();
+		tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
+		while (runes.use.usingPowerBoost) {
+			sprite.color = new Color(1f, 0.6f, 0.4f, 1f);
+			yield return 0;
+		}
+		sprite.color = new Color(1, 1, 1, 1);
 	}
 }

@@ -6,11 +6,13 @@ using UnityEngine;
 public class item {
 
 	public enum QUANTITY {
-		consumable
+		consumable,								// used from the bar, stacks
+		passive									// works while it is in the bar
 	}
 
 	public enum LOOT_TYPE {
-		loot
+		loot,									// equipment, with a quality
+		scroll									// a rune
 	}
 
 	public enum SALVAGE_TYPE {

@@ -12,9 +12,22 @@ public static class res {
 	public static table<GameObject> fxs = new table<GameObject>("fxs/");
 	public static table<GameObject> enemies = new table<GameObject>("enemies/");
 	public static table<GameObject> tempObjects = new table<GameObject>("tempObjects/");
-	public static Dictionary<string, item_loot> items_loot = new Dictionary<string, item_loot>();
+	public static Dictionary<string, item_loot> items_loot = loadItems("items_loot");
 	public static Dictionary<string, miniAchievement> ma_description = new Dictionary<string, miniAchievement>();
 	public static Dictionary<string, facebookHeroRes> facebookHero_dict = new Dictionary<string, facebookHeroRes>();
+
+	/// <summary>
+	/// The loot table, Assets/Resources/<name>.txt: one item a line, by its name.
+	/// </summary>
+	static Dictionary<string, item_loot> loadItems(string name) {
+		Dictionary<string, item_loot> items = new Dictionary<string, item_loot>();
+		foreach (string line in ((TextAsset)Resources.Load(name, typeof(TextAsset))).text.Split('\n')) {
+			string[] f = line.Trim().Split('|');
+			if (line.StartsWith("#") || f.Length < 11) continue;
+			items[f[0]] = new item_loot(f[0], f[1], f[2].Replace("\\n", "\n"), f[3], f[4], bool.Parse(f[5]), int.Parse(f[6]), f[7], f[8], int.Parse(f[9]), int.Parse(f[10]));
+		}
+		return items;
+	}
 
 	public class table<T> : Dictionary<string, T> where T : Object {
 		string folder;
