@@ -49,12 +49,6 @@ public class dungeonTests
 		return System.Math.Abs(a.row - b.row) + System.Math.Abs(a.column - b.column);
 	}
 
-	/// <summary>No errors but those of the action bar's cells, which are not written yet.</summary>
-	static void clean()
-	{
-		Assert.Empty(Host.errors.FindAll(e => !e.StackTrace.Contains("InventoryCell")));
-	}
-
 	[Fact]
 	public void startingARunBuildsTheDungeon()
 	{
@@ -78,7 +72,7 @@ public class dungeonTests
 		play.run("wait 1");
 		Assert.Equal(1f, exitTile.container.transform.Find("door1").GetComponent<tk2dSprite>().color.a);
 		Assert.Contains("sounds/closeDoor", Host.played);
-		clean();
+		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
@@ -107,7 +101,7 @@ public class dungeonTests
 		Assert.All(tiles.FindAll(t => steps(t, next) == 1 && t != stone), t => Assert.True(t.passible));
 		tap(stone.selfObject);
 		Assert.False(stone.passible || stone.opened);
-		clean();
+		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
@@ -151,7 +145,7 @@ public class dungeonTests
 		f.StartCoroutine(f.coClick());
 		tap(f.gameObject);
 		Assert.Matches("text \"\\+ [3-6]\"", play.run("wait 0.3;show"));
-		clean();
+		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
@@ -179,7 +173,7 @@ public class dungeonTests
 		Assert.Equal(2, gameState.Instance.tempDungeonNum);
 		Assert.Contains("text \"Dungeon\\n-2-\" at 190,110", play.run("show"));
 		Assert.True(exitTile.opened);
-		clean();
+		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
@@ -200,6 +194,6 @@ public class dungeonTests
 		free[1].Open();
 		play.run("wait 0.5");
 		Assert.Equal(1, overs);
-		clean();
+		Assert.Empty(Host.errors);
 	}
 }

@@ -5,11 +5,6 @@ using Xunit;
 
 public class pauseTests
 {
-	static void clean()
-	{
-		Assert.Empty(Host.errors.FindAll(e => !e.StackTrace.Contains("InventoryCell")));
-	}
-
 	[Fact]
 	public void pauseStopsTapsOnTilesAndContinueResumesThem()
 	{
@@ -23,7 +18,7 @@ public class pauseTests
 		Assert.Contains("button continue at 320,1560", play.run("tap 320 600;wait 0.5;show"));
 		play.run(tapTile);
 		Assert.True(t.opened);
-		clean();
+		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
@@ -39,7 +34,7 @@ public class pauseTests
 		Assert.DoesNotContain("sounds/clik", Host.played);
 		Assert.False(soundManager.Instance._audioSorce.mute);
 		Assert.Equal("musicOn", icon.spriteName);
-		clean();
+		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
@@ -60,7 +55,7 @@ public class pauseTests
 		play.run("tap 50 50;wait 0.5;tap 320 360;wait 0.5;tap 200 520;wait 0.5");
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.Contains("button hero at 320,520", play.run("wait 3;show"));
-		clean();
+		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
@@ -81,7 +76,7 @@ public class pauseTests
 		Assert.True(panel == null);
 		Assert.InRange(top, 600f, 1080f);
 		Assert.False(dungeonManager.isGamePaused || gameState.Instance.isGamePaused);
-		clean();
+		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
