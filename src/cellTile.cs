@@ -141,7 +141,7 @@ public class cellTile {
 	}
 
 	public void AddPlayerStatue() {
-		reserve(CONTAINS.nothing);
+		place(dungeonGenerator.use.statuePrefab, CONTAINS.nothing);
 	}
 
 	/// <summary>
@@ -162,7 +162,7 @@ public class cellTile {
 	}
 
 	public void AddShop() {
-		reserve(CONTAINS.nothing);
+		place(dungeonGenerator.use.shopPrefab, CONTAINS.nothing);
 	}
 
 	public void AddMonsterPit() {
@@ -200,8 +200,11 @@ public class cellTile {
 		reserve(CONTAINS.lootBag);
 	}
 
+	/// <summary>
+	/// The dungeon's mini-game: the fishing pole.
+	/// </summary>
 	public void AddAnvil() {
-		reserve(CONTAINS.nothing);
+		place(dungeonGenerator.use.fishPrefab, CONTAINS.nothing);
 	}
 
 	public void AddArenaChest() {

@@ -191,6 +191,8 @@ public class gameState : MonoBehaviour {
 		tempBlueCrystalls = 0;
 		tempRedCrystalls = 0;
 		tempYellowCrystalls = 0;
+		price_shop = 10;
+		modifier_buyTax = 5;
 		actionBarCells.Clear();
 	}
 
