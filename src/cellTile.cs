@@ -72,7 +72,8 @@ public class cellTile {
 
 	/// <summary>
 	/// Opens the tile as the player's move: shows what it holds (an empty tile joins the player's
-	/// open tiles) and makes its neighbours passable. A tough block only gives way on the next tap.
+	/// open tiles) and makes its neighbours passable (an archer's once it dies). A tough block only
+	/// gives way on the next tap.
 	/// </summary>
 	public void Open() {
 		if (hp > 1) {
@@ -88,8 +89,23 @@ public class cellTile {
 		}
 		if (!filled)
 			playerManager.use.openTilesList.Add(this);
-		passibleHandler();
+		monster m = _contains == CONTAINS.monster ? container.GetComponent<monster>() : null;
+		// an archer keeps the way around it shut until it dies
+		if (m == null || m.weaponType != monster.WEAPONTYPE.ranged)
+			passibleHandler();
+		if (m != null)
+			showMonster(m);
 		Messenger.Broadcast("makeMove_en");
+	}
+
+	/// <summary>
+	/// The monster found on this tile joins the fight: a melee one blocks the tiles around it.
+	/// </summary>
+	void showMonster(monster m) {
+		dungeonManager.use.activeMobs.Add(id, m);
+		m.ShadowHandler(id);
+		monsterBlock();
+		m._monsterEvents();
 	}
 
 	/// <summary>
@@ -151,10 +167,25 @@ public class cellTile {
 		place(dungeonGenerator.use.biomStopPrefab, CONTAINS.biomStop);
 	}
 
+	/// <summary>
+	/// One of the dungeon's monsters, ready to fight when its tile opens; only allowedRangedUnits of
+	/// them are archers.
+	/// </summary>
 	public void AddMonster() {
-		place(dungeonGenerator.use.monsterPrefab, CONTAINS.monster);
+		dungeonGenerator g = dungeonGenerator.use;
+		GameObject[] kinds = { g.monsterPrefab, g.batPrefab, g.skeletonPrefab };
+		GameObject prefab = kinds[UnityEngine.Random.Range(0, kinds.Length)];
+		if (prefab.GetComponent<monster>().weaponType == monster.WEAPONTYPE.ranged) {
+			if (g.allowedRangedUnits > 0)
+				g.allowedRangedUnits--;
+			else
+				prefab = g.monsterPrefab;
+		}
+		place(prefab, CONTAINS.monster);
 		container.name = "mMan_ " + id;
-		dungeonManager.use.allMobs.Add(container.GetComponent<monster>());
+		monster m = container.GetComponent<monster>();
+		m.ini(id);
+		dungeonManager.use.allMobs.Add(m);
 	}
 
 	public void AddPot() {
@@ -177,8 +208,11 @@ public class cellTile {
 		place(dungeonGenerator.use.slotPrefab, CONTAINS.nothing);
 	}
 
+	/// <summary>
+	/// A spirit: found when its tile opens, it shields the hero (spirit_shield).
+	/// </summary>
 	public void AddSpirit() {
-		reserve(CONTAINS.nothing);
+		place(res.enemies["spirit"], CONTAINS.nothing);
 	}
 
 	public void AddSword() {

@@ -56,6 +56,7 @@ public class gameOver : MonoBehaviour {
 	void Awake () {
 	Messenger.CoAddListener("returnToMainMenu", returnToMenu);
 	Messenger.AddListener("calculateOver", calculate);
+	Messenger.CoAddListener("sendScoreToFacebook", sendScoreToFacebook);
 	}
 	
 	void Start() {

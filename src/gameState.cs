@@ -103,7 +103,7 @@ public class gameState : MonoBehaviour {
 	public int monstersKilledNum;
 	public int chestOpenedNum;
 
-	public bool[] monsterDescriptionCheck;					// by monster numDescID: description already shown
+	public bool[] monsterDescriptionCheck;					// by monster numDescID: description already shown (8 kinds)
 
 	public soundPool audioPool = new soundPool();
 	public pauseHandeler tempPauseHandler;
@@ -137,6 +137,11 @@ public class gameState : MonoBehaviour {
 		lastDungeon = PlayerPrefs.GetInt("lastDungeon", 0);
 		playerHero = new heroRes(heroType);
 		heroStatue = new heroStatueStruct(heroType, PlayerPrefs.GetInt("statueHp", 0), PlayerPrefs.GetInt("statueAt", 0), PlayerPrefs.GetInt("statueCoins", 0));
+		// "1" for each monster book page already shown
+		string seen = PlayerPrefs.GetString("monsterDescriptionCheck", "");
+		monsterDescriptionCheck = new bool[8];
+		for (int i = 0; i < seen.Length; i++)
+			monsterDescriptionCheck[i] = seen[i] == '1';
 		if (mainMenu.use != null) {
 			mainMenu.use.SetGreetings();
 			mainMenu.use.chestOpenedNum = chestOpenedNum;
@@ -168,6 +173,10 @@ public class gameState : MonoBehaviour {
 		PlayerPrefs.SetInt("statueHp", heroStatue.hp);
 		PlayerPrefs.SetInt("statueAt", heroStatue.at);
 		PlayerPrefs.SetInt("statueCoins", heroStatue.coins);
+		string seen = "";
+		foreach (bool b in monsterDescriptionCheck)
+			seen += b ? "1" : "0";
+		PlayerPrefs.SetString("monsterDescriptionCheck", seen);
 	}
 
 	/// <summary>
@@ -207,6 +216,9 @@ public class gameState : MonoBehaviour {
 	/// Loads the dungeon and, once it is loaded, builds the next dungeon of the run and starts it.
 	/// </summary>
 	public IEnumerator NextLevel() {
+		// what the hero comes into this dungeon with (a statue gives part of it back)
+		tempHp = hp;
+		tempStr = str;
 		Application.LoadLevel(2);
 		yield return 0;
 		dungeonManager manager = dungeonManager.use;
@@ -246,8 +258,19 @@ public class gameState : MonoBehaviour {
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// Opens the monster book at the page of a kind of monster seen for the first time: its name
+	/// and description (monsterBook.txt, by descID) and its picture.
+	/// </summary>
 	public void showDescription(int numDescID, string descID, GameObject descPic) {
-		throw new NotImplementedException();
+		monsterDescriptionCheck[numDescID] = true;
+		foreach (string line in ((TextAsset)Resources.Load("monsterBook", typeof(TextAsset))).text.Split('\n')) {
+			string[] f = line.Split('|');
+			if (f[0] != descID) continue;
+			Vector3 cam = Camera.main.transform.position;
+			GameObject book = Instantiate(res.menus["notifyMenu_monsterBook"], new Vector3(cam.x + 320, cam.y + 480, -5), Quaternion.identity) as GameObject;
+			book.GetComponent<notifyMenu_monsterBook>().SetMessageMob(f[2].Replace("\\n", "\n"), f[1], descPic);
+		}
 	}
 
 	/// <summary>

@@ -13,8 +13,22 @@ public static class res {
 	public static table<GameObject> enemies = new table<GameObject>("enemies/");
 	public static table<GameObject> tempObjects = new table<GameObject>("tempObjects/");
 	public static Dictionary<string, item_loot> items_loot = new Dictionary<string, item_loot>();
-	public static Dictionary<string, miniAchievement> ma_description = new Dictionary<string, miniAchievement>();
-	public static Dictionary<string, facebookHeroRes> facebookHero_dict = new Dictionary<string, facebookHeroRes>();
+	public static Dictionary<string, miniAchievement> ma_description = data("miniAchievements", f => new miniAchievement { id = f[0], name = f[1], price = int.Parse(f[2]) });
+	public static Dictionary<string, facebookHeroRes> facebookHero_dict = data("facebookHeroes", f => new facebookHeroRes { picID = f[1] });
+
+	/// <summary>
+	/// The lines of a data file (Assets/Resources/<name>.txt) by their first field; fields are
+	/// separated by "|" and lines starting with # are comments.
+	/// </summary>
+	static Dictionary<string, T> data<T>(string name, System.Func<string[], T> make) {
+		Dictionary<string, T> d = new Dictionary<string, T>();
+		foreach (string line in ((TextAsset)Resources.Load(name, typeof(TextAsset))).text.Split('\n')) {
+			string[] f = line.Trim().Split('|');
+			if (f.Length > 1 && !line.StartsWith("#"))
+				d[f[0]] = make(f);
+		}
+		return d;
+	}
 
 	public class table<T> : Dictionary<string, T> where T : Object {
 		string folder;
