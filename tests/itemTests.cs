@@ -32,7 +32,7 @@ public class itemTests
 	[Fact]
 	public void theBarOpensSlotsForCoinsAndKeepsItsItems()
 	{
-		play.dungeon(1, 5);
+		play.dungeon(1, 1);
 		Assert.Empty(Host.errors);
 		Assert.Contains("button barSlot_0 at 370,120", play.run("show"));
 		Assert.Equal(new[] { "empty", "upgrade", "closed", "closed", "closed", "closed", "closed", "closed" }, bar.ConvertAll(c => c.state.ToString()));
@@ -63,7 +63,7 @@ public class itemTests
 	[Fact]
 	public void aLootBagFillsAFreeCellOrAStackButNotAFullBar()
 	{
-		play.dungeon(1, 5);
+		play.dungeon(1, 1);
 		Dictionary<string, item_loot> all = new Dictionary<string, item_loot>(res.items_loot);
 		try
 		{
@@ -106,7 +106,7 @@ public class itemTests
 	[Fact]
 	public void aTappedItemIsUsedOrSalvaged()
 	{
-		play.dungeon(1, 5);
+		play.dungeon(1, 1);
 		bar[1].state = InventoryCell.STATE.empty;
 		guiController.use.AddLootToInventory(item("Sword"));
 		guiController.use.AddLootToInventory(item("First strike"));
@@ -132,7 +132,7 @@ public class itemTests
 	[Fact]
 	public void passiveItemsMarkTilesAndRestoreHearts()
 	{
-		play.dungeon(1, 5);
+		play.dungeon(1, 1);
 		foreach (InventoryCell c in bar)
 			c.state = InventoryCell.STATE.empty;
 		List<cellTile> free = freeTiles();

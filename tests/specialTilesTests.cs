@@ -55,7 +55,7 @@ public class specialTilesTests
 	[Fact]
 	public void theShopSellsHeartsAndAttackForARisingPrice()
 	{
-		play.dungeon(2, 7);
+		play.dungeon(2, 2);
 		gameState g = gameState.Instance;
 		GameObject shop = placed(t => t.AddShop());
 		g.coins = 25;
@@ -146,7 +146,7 @@ public class specialTilesTests
 	[Fact]
 	public void fishingPaysEachCatchAndEndsOnAMiss()
 	{
-		play.dungeon(2, 7);
+		play.dungeon(2, 2);
 		gameState g = gameState.Instance;
 		GameObject pole = placed(t => t.AddAnvil());
 		tap(pole);
