@@ -15,8 +15,9 @@ public class battleManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The hero strikes m with the attack (twice it on a critical hit, critChance in 100); a monster
-	/// that lives strikes back unless the hero has the initiative (initiativeChance in 100). A
+	/// The hero strikes m with the attack (twice it on a critical hit, critChance in 100, and twice
+	/// again after a power rune); a monster that lives strikes back unless the hero has the
+	/// initiative (initiativeChance in 100, or a first strike rune). The runes last one strike. A
 	/// monster that dies ends the fight itself (DestroySelf clears isAttack).
 	/// </summary>
 	public IEnumerator attackPerform(monster m) {
@@ -27,6 +28,10 @@ public class battleManager : MonoBehaviour {
 			damage *= 2;
 			StartCoroutine(guiController.use.showTextSplash(new Vector3(pos.x, pos.y + 20, pos.z), "Critical!"));
 		}
+		if (runes.use.usingPowerBoost)
+			damage *= 2;
+		bool firstStrike = runes.use.usingFirstStrike;
+		runes.use.usingPowerBoost = runes.use.usingFirstStrike = false;
 		m.attemps++;
 
 		StartCoroutine(gameState.Instance.hScript.PlayAnim(hero.ANIMTYPE._Attack));
@@ -36,7 +41,7 @@ public class battleManager : MonoBehaviour {
 
 		yield return new WaitForSeconds(0.3f);
 
-		if (!m.isPerished && Random.Range(0, 100) >= dungeonManager.use.initiativeChance) {
+		if (!m.isPerished && !firstStrike && Random.Range(0, 100) >= dungeonManager.use.initiativeChance) {
 			yield return m.StartCoroutine(m.Attack());
 			m.isAttacking = false;
 		}

@@ -696,6 +696,8 @@ public class monster : baseObject
         s.ShadowHandler(s.parentTile.id);
         s.parentTile.canPass = false;
         s._monsterEvents();
+        // The sheep stands on an opened tile, so it takes taps at once.
+        s.StartCoroutine(s.coClick());
         Destroy(gameObject);
     }
 

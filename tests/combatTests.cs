@@ -10,7 +10,7 @@ public class combatTests
 	static dungeonManager dm { get { return dungeonManager.use; } }
 
 	/// <summary>A run on dungeon n; no dodges, stuns, critical hits or initiative, so each blow lands as dealt.</summary>
-	static void startRun(int n, int seed)
+	internal static void startRun(int n, int seed)
 	{
 		play.dungeon(n, seed);
 		foreach (string id in new[] { "evasion", "dirtyPunch" }) {
@@ -21,14 +21,14 @@ public class combatTests
 		dm.critChance = dm.initiativeChance = 0;
 	}
 
-	static void tap(GameObject o)
+	internal static void tap(GameObject o)
 	{
 		Vector3 p = o.transform.position - Camera.main.transform.position;
 		play.run("tap " + p.x + " " + p.y + ";wait 1");
 	}
 
 	/// <summary>Opens the tile of the first monster of that kind (as if a tile beside it were open), closing the monster book.</summary>
-	static monster reveal(System.Predicate<monster> kind)
+	internal static monster reveal(System.Predicate<monster> kind)
 	{
 		monster m = dm.allMobs.Find(kind);
 		m.parentTile.passible = true;
@@ -43,7 +43,7 @@ public class combatTests
 		return dm.TileList.FindAll(n => n != t && System.Math.Abs(n.row - t.row) <= 1 && System.Math.Abs(n.column - t.column) <= 1);
 	}
 
-	static List<string> damages()
+	internal static List<string> damages()
 	{
 		return Host.FindAll<tk2dTextMesh>().Where(t => t.name == "damageNumText").Select(t => t.shownText).ToList();
 	}

@@ -157,4 +157,54 @@ public class itemTests
 		Assert.NotNull(dungeonManager.use.allMobs.Find(m => m.hasKey).parentTile.iconSpriteObj);
 		Assert.Empty(Host.errors);
 	}
+
+	/// <summary>An item with the table's values but another damageValue (100: a sure chance).</summary>
+	static item_loot sure(string name)
+	{
+		item_loot i = item(name);
+		return new item_loot(i.nameID, i.sprID, i.descriptionID, i.quantity.ToString(), i.type.ToString(), i.isCastable, i.salvageCost, i.salvage_type.ToString(), i.loot_type.ToString(), i.durability, 100);
+	}
+
+	[Fact]
+	public void swordArmorSpikesShieldCritAndAgilityChangeTheFight()
+	{
+		combatTests.startRun(1, 7);
+		skillRes punch = gameState.Instance.playerHero.skills["dirtyPunch"];
+		punch.val = 0;
+		gameState.Instance.playerHero.skills["dirtyPunch"] = punch;
+		foreach (InventoryCell c in bar)
+			c.state = InventoryCell.STATE.empty;
+		monster cow = combatTests.reveal(x => x.monsterName == monster.MONSTERNAME.zombieCow);
+		cow.hp = 50;
+		int at = cow.attRate, hearts = gameState.Instance.hp;
+		guiController.use.AddLootToInventory(item("Sword"));
+		guiController.use.AddLootToInventory(item("Armor"));
+		guiController.use.AddLootToInventory(item("Spikes"));
+		Assert.Equal(at - 1, cow.attRate);
+		combatTests.tap(cow.gameObject);
+		Assert.Equal(45, cow.hp);							// attack 3 + 2
+		Assert.Equal(hearts - at + 1, gameState.Instance.hp);
+
+		monster gob = combatTests.reveal(x => x.prefixID == "goblin");
+		Assert.Equal(gob.cashedHP - 1, gob.hp);				// the spikes, at dungeon 1
+		Assert.Equal(9, bar[2].amount);
+
+		hearts = gameState.Instance.hp;
+		guiController.use.AddLootToInventory(sure("Shield"));
+		combatTests.tap(cow.gameObject);
+		Assert.Equal(hearts, gameState.Instance.hp);
+		Assert.Equal(9, bar[3].amount);
+		guiController.use.AddLootToInventory(sure("Lucky charm"));
+		guiController.use.AddLootToInventory(sure("Feather"));
+		combatTests.tap(cow.gameObject);
+		Assert.Equal(30, cow.hp);							// a critical strike, and no blow back
+		Assert.Equal(9, bar[3].amount);
+
+		nextDungeon();
+		Assert.Equal(101, dungeonManager.use.critChance);
+		Assert.Equal(101, dungeonManager.use.initiativeChance);
+		Assert.Equal(5, dungeonManager.use.swordAmount);
+		Assert.All(dungeonManager.use.allMobs, m => Assert.Equal(Mathf.Max(m.cashedAT - 1, 1), m.attRate));
+		Assert.Empty(Host.errors);
+	}
 }
