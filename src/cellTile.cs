@@ -106,6 +106,8 @@ public class cellTile {
 		m.ShadowHandler(id);
 		monsterBlock();
 		m._monsterEvents();
+		if (m.isBoss)
+			Messenger.Broadcast("QuestNotify_boss");
 	}
 
 	/// <summary>
@@ -129,14 +131,6 @@ public class cellTile {
 		filled = true;
 	}
 
-	/// <summary>
-	/// Takes the tile for a piece that has no object placed with it.
-	/// </summary>
-	void reserve(CONTAINS contains) {
-		_contains = contains;
-		filled = true;
-	}
-
 	// filling
 
 	public void AddExit() {
@@ -145,15 +139,22 @@ public class cellTile {
 	}
 
 	public void AddRostrum() {
-		reserve(CONTAINS.questObject);
+		place(dungeonGenerator.use.rostrumPrefab, CONTAINS.questObject);
 	}
 
+	/// <summary>
+	/// The boss of the boss quest: one of the dungeon's monsters, that never carries the key.
+	/// </summary>
 	public void AddBoss() {
-		reserve(CONTAINS.nothing);
+		place(res.enemies["boss"], CONTAINS.monster);
+		container.name = "mMan_ " + id;
+		monster m = container.GetComponent<monster>();
+		m.ini(id);
+		dungeonManager.use.allMobs.Add(m);
 	}
 
 	public void AddPesant() {
-		reserve(CONTAINS.questObject);
+		place(res.enemies["pesant"], CONTAINS.questObject);
 	}
 
 	public void AddPlayerStatue() {
@@ -197,7 +198,7 @@ public class cellTile {
 	}
 
 	public void AddMonsterPit() {
-		reserve(CONTAINS.nothing);
+		place(dungeonGenerator.use.monsterPitPrefab, CONTAINS.nothing);
 	}
 
 	public void AddTrap() {
@@ -242,11 +243,35 @@ public class cellTile {
 	}
 
 	public void AddArenaChest() {
-		reserve(CONTAINS.chest);
+		place(dungeonGenerator.use.rewardChestPrefab, CONTAINS.chest);
+		showInArena();
 	}
 
+	/// <summary>
+	/// One of the arena's monsters: it fights only in the arena (dungeonManager.arenaMobs) and
+	/// counts toward none of the dungeon's kills.
+	/// </summary>
 	public void AddArenaMonster() {
-		reserve(CONTAINS.nothing);
+		dungeonGenerator g = dungeonGenerator.use;
+		GameObject[] kinds = { g.monsterPrefab, g.batPrefab, g.skeletonPrefab };
+		place(kinds[UnityEngine.Random.Range(0, kinds.Length)], CONTAINS.monster);
+		container.name = "mMan_ " + id;
+		monster m = container.GetComponent<monster>();
+		m.isArena = true;
+		m.ini(id);
+		dungeonManager.use.arenaMobs.Add(id, m);
+		showInArena();
+	}
+
+	/// <summary>
+	/// An arena tile is open from the start and shows what it holds; it is seen only once
+	/// showArena has moved the camera to the arena.
+	/// </summary>
+	void showInArena() {
+		opened = true;
+		selfSprite.spriteId = selfSprite.GetSpriteIdByName(sprOpenedTileID);
+		container.SetActive(true);
+		bsObjScript.StartCoroutine(bsObjScript.coClick());
 	}
 
 	/// <summary>

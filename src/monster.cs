@@ -1385,9 +1385,9 @@ public class monster : baseObject
 
         if (!isArena) dungeonManager.use.checkMobs();
 
-        // A polymorphed boss lowers attackBuffs by one on every living mob; each change reruns
-        // calcAtt and refreshes their attack text.
-        if(wasBoss){
+        // A boss (or a boss made a sheep) ends the boss quest and lowers attackBuffs by one on
+        // every living mob; each change reruns calcAtt and refreshes their attack text.
+        if(wasBoss || isBoss){
             Messenger.Broadcast("bossQuest");
             foreach(monster m in dungeonManager.use.allMobs){
                 if(m != null)m.attackBuffs--;
