@@ -7,13 +7,10 @@ using System.Collections.Generic;
 /// handler is called at once with no error.
 /// </summary>
 public class Facebook {
-	/// <summary>One recorded post: the arguments it was asked with.</summary>
+	/// <summary>One recorded post: the message and image link it was asked with.</summary>
 	public class Post {
 		public string message;
-		public string link;
-		public string linkName;
 		public string linkToImage;
-		public string caption;
 	}
 
 	private static Facebook _instance;
@@ -36,10 +33,7 @@ public class Facebook {
 	public void postMessageWithLinkAndLinkToImage(string message, string link, string linkName, string linkToImage, string caption, Action<string, object> completionHandler) {
 		Post post = new Post();
 		post.message = message;
-		post.link = link;
-		post.linkName = linkName;
 		post.linkToImage = linkToImage;
-		post.caption = caption;
 		posts.Add(post);
 
 		Dictionary<string, object> result = new Dictionary<string, object>();

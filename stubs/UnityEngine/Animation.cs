@@ -19,13 +19,6 @@ namespace UnityEngine
 		public string name { get; private set; }
 		public float length { get; private set; }
 		public float speed { get; set; } = 1f;
-
-		/// <summary>Whether the state is playing.</summary>
-		public bool enabled
-		{
-			get { return playing; }
-			set { playing = value; }
-		}
 	}
 
 	/// <summary>

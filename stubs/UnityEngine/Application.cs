@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application, PlayerPrefs, Resources, Time, Input, Handheld and Debug: level loads go through Host, prefs persist to one file, resources are text prefabs or blank art.
+// Stand-in for Unity's Application, PlayerPrefs, Resources, Time, Input and Handheld: level loads go through Host, prefs persist to one file, resources are text prefabs or blank art.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,19 +9,13 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor,
-		OSXPlayer,
-		WindowsPlayer,
-		WindowsEditor,
 		IPhonePlayer,
-		Android,
 		LinuxPlayer
 	}
 
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork
 	}
 
@@ -56,17 +50,16 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static Vector3 mousePositionValue;
-		internal static bool down, held, up;
+		internal static bool down, up;
 
 		public static Vector3 mousePosition { get { return mousePositionValue; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-		public static bool GetMouseButton(int button) { return button == 0 && held; }
 
 		internal static void Clear()
 		{
 			mousePositionValue = Vector3.zero;
-			down = held = up = false;
+			down = up = false;
 		}
 	}
 
@@ -74,13 +67,6 @@ namespace UnityEngine
 	{
 		/// <summary>No device: does nothing.</summary>
 		public static void Vibrate() { }
-	}
-
-	public static class Debug
-	{
-		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine(message); }
-		public static void LogError(object message) { Console.Error.WriteLine(message); }
 	}
 
 	/// <summary>
@@ -196,11 +182,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { set(key, 's', value ?? ""); }
 
 		public static bool HasKey(string key) { return key != null && Data.ContainsKey(key); }
-
-		public static void DeleteKey(string key)
-		{
-			if (key != null && Data.Remove(key)) Save();
-		}
 
 		public static void DeleteAll()
 		{

@@ -64,10 +64,9 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The old property: get = activeSelf, set = SetActive.</summary>
+		/// <summary>The old property: set = SetActive.</summary>
 		public bool active
 		{
-			get { return activeSelf; }
 			set { SetActive(value); }
 		}
 
@@ -122,14 +121,6 @@ namespace UnityEngine
 			foreach (Component c in components)
 				if (type.IsInstanceOfType(c)) return c;
 			return null;
-		}
-
-		public T[] GetComponents<T>()
-		{
-			var list = new List<T>();
-			foreach (Component c in components)
-				if (c is T t) list.Add(t);
-			return list.ToArray();
 		}
 
 		/// <summary>Components of type T on this object and its descendants (active objects only unless includeInactive).</summary>

@@ -114,10 +114,8 @@ namespace UnityEngine
 		{
 			Input.mousePositionValue = new Vector3(x, y, 0f);
 			Input.down = true;
-			Input.held = true;
 			Step();
 			Input.down = false;
-			Input.held = false;
 			Input.up = true;
 			Step();
 			Input.up = false;

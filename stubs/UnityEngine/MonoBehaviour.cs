@@ -18,18 +18,10 @@ namespace UnityEngine
 			else ownerObject.name = value;
 		}
 
-		public string tag
-		{
-			get { return ownerObject.tag; }
-			set { ownerObject.tag = value; }
-		}
-
 		public bool CompareTag(string tag) { return ownerObject.CompareTag(tag); }
 
 		public T GetComponent<T>() { return ownerObject.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return ownerObject.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return ownerObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInChildren<T>() { return ownerObject.GetComponentInChildren<T>(); }
 
 		/// <summary>Old shortcuts: the GameObject's Animation, Collider or Camera (or null).</summary>
 		public Animation animation { get { return GetComponent<Animation>(); } }
@@ -41,17 +33,9 @@ namespace UnityEngine
 	{
 		[SerializeField] bool m_Enabled = true;
 
-		/// <summary>Enabling sends OnEnable (and Awake/Start as due), disabling OnDisable; coroutines go on.</summary>
 		public bool enabled
 		{
 			get { return m_Enabled; }
-			set
-			{
-				if (m_Enabled == value) return;
-				m_Enabled = value;
-				MonoBehaviour mb = this as MonoBehaviour;
-				if (mb != null) Host.Refresh(mb);
-			}
 		}
 	}
 
@@ -68,8 +52,6 @@ namespace UnityEngine
 
 		/// <summary>Stops this behaviour's coroutines whose iterator method has that name.</summary>
 		public void StopCoroutine(string methodName) { Host.StopCoroutines(this, methodName); }
-
-		public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
 
 		/// <summary>Logs a message (to standard error).</summary>
 		public static void print(object message) { Console.Error.WriteLine(message == null ? "Null" : message.ToString()); }

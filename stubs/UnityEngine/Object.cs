@@ -33,8 +33,6 @@ namespace UnityEngine
 		internal virtual string GetName() { return _name; }
 		internal virtual void SetName(string value) { _name = value; }
 
-		public int GetInstanceID() { return id; }
-
 		internal static bool IsDead(Object o)
 		{
 			return (object)o == null || o.destroyed;

@@ -1,25 +1,11 @@
-// Stand-in for Unity's cameras and physics queries: orthographic Camera (screen 640 x 960, bottom-left at the camera), Ray, RaycastHit, Collider, BoxCollider, Physics.Raycast along +z, LayerMask, Screen.
+// Stand-in for Unity's cameras and physics queries: orthographic Camera (screen 640 x 960, bottom-left at the camera), Ray, RaycastHit, Collider, BoxCollider, Physics.Raycast along +z, LayerMask.
 using System;
 
 namespace UnityEngine
 {
-	public static class Screen
-	{
-		public static int width { get { return 640; } }
-		public static int height { get { return 960; } }
-	}
-
 	/// <summary>An orthographic camera whose view has the screen's bottom-left corner at its position.</summary>
 	public class Camera : Behaviour
 	{
-		[SerializeField] bool m_Orthographic = true;
-
-		public bool orthographic
-		{
-			get { return m_Orthographic; }
-			set { m_Orthographic = value; }
-		}
-
 		/// <summary>The first active, enabled camera whose GameObject is tagged "MainCamera".</summary>
 		public static Camera main
 		{
@@ -43,38 +29,25 @@ namespace UnityEngine
 	public struct Ray
 	{
 		Vector3 _origin;
-		Vector3 _direction;
 
 		public Ray(Vector3 origin, Vector3 direction)
 		{
 			_origin = origin;
-			float m = direction.magnitude;
-			_direction = m > 0f ? direction / m : direction;
 		}
 
-		public Vector3 origin { get { return _origin; } set { _origin = value; } }
-		public Vector3 direction { get { return _direction; } set { _direction = value; } }
-
-		public override string ToString() { return "Origin: " + _origin + ", Dir: " + _direction; }
+		public Vector3 origin { get { return _origin; } }
 	}
 
 	public struct RaycastHit
 	{
 		internal Collider _collider;
-		internal Vector3 _point;
-		internal float _distance;
 
-		internal RaycastHit(Collider collider, Ray ray, float distance)
+		internal RaycastHit(Collider collider)
 		{
 			_collider = collider;
-			_distance = distance;
-			_point = ray.origin + new Vector3(0f, 0f, distance);
 		}
 
 		public Collider collider { get { return _collider; } }
-		public Transform transform { get { return _collider == null ? null : _collider.transform; } }
-		public Vector3 point { get { return _point; } }
-		public float distance { get { return _distance; } }
 	}
 
 	public class Collider : Component
@@ -84,7 +57,6 @@ namespace UnityEngine
 		public bool enabled
 		{
 			get { return m_Enabled; }
-			set { m_Enabled = value; }
 		}
 
 		/// <summary>Tests this collider alone (it must be enabled and on an active scene object).</summary>
@@ -93,7 +65,7 @@ namespace UnityEngine
 			hitInfo = default(RaycastHit);
 			float d;
 			if (!Host.IsActive(this) || !Hit(ray, out d) || d > maxDistance) return false;
-			hitInfo = new RaycastHit(this, ray, d);
+			hitInfo = new RaycastHit(this);
 			return true;
 		}
 
@@ -114,12 +86,10 @@ namespace UnityEngine
 		public Vector3 center
 		{
 			get { return m_Center; }
-			set { m_Center = value; }
 		}
 
 		public Vector3 size
 		{
-			get { return m_Size; }
 			set { m_Size = value; }
 		}
 
@@ -138,12 +108,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		[SerializeField] int m_Mask;
-
-		public int value
-		{
-			get { return m_Mask; }
-			set { m_Mask = value; }
-		}
 
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int mask) { return new LayerMask { m_Mask = mask }; }
@@ -175,7 +139,7 @@ namespace UnityEngine
 				}
 			}
 			if (best == null) return false;
-			hitInfo = new RaycastHit(best, ray, bestDistance);
+			hitInfo = new RaycastHit(best);
 			return true;
 		}
 	}

@@ -48,7 +48,6 @@ namespace UnityEngine
 
 		public Vector3 eulerAngles
 		{
-			get { return _rotation.eulerAngles; }
 			set { _rotation = Quaternion.Euler(value); }
 		}
 
@@ -91,8 +90,6 @@ namespace UnityEngine
 				return t;
 			}
 		}
-
-		public int childCount { get { return children.Count; } }
 
 		public Transform GetChild(int index) { return children[index]; }
 

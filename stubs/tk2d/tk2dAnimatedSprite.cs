@@ -24,16 +24,6 @@ public class tk2dAnimatedSprite : tk2dSprite {
 	private bool playing = false;
 	private int playCount = 0;
 
-	/// <summary>True from Play until the clip finishes or is stopped.</summary>
-	public bool isPlaying {
-		get { return playing; }
-	}
-
-	/// <summary>The name of clip clipId in the library ("" when it has none).</summary>
-	public string clipName {
-		get { return anim == null ? "" : anim.NameOf(clipId); }
-	}
-
 	void Start() {
 		if (playAutomatically) Play();
 	}
@@ -47,12 +37,6 @@ public class tk2dAnimatedSprite : tk2dSprite {
 	public void Play(string name) {
 		if (anim == null) anim = new tk2dSpriteAnimation();
 		playClip(anim.GetClipIdByName(name));
-	}
-
-	/// <summary>Stops the clip: it will not finish and the delegate is not called.</summary>
-	public void Stop() {
-		playing = false;
-		playCount++;
 	}
 
 	private void playClip(int id) {

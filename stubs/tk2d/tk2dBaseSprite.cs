@@ -14,13 +14,7 @@ public class tk2dBaseSprite : MonoBehaviour {
 	[SerializeField] protected Color _color = new Color(1f, 1f, 1f, 1f);
 	[SerializeField] protected Vector3 _scale = new Vector3(1f, 1f, 1f);
 
-	public tk2dSpriteCollectionData Collection {
-		get { return collection; }
-		set { collection = value; }
-	}
-
 	public int spriteId {
-		get { return _spriteId; }
 		set { _spriteId = value; }
 	}
 

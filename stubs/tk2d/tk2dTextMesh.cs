@@ -18,7 +18,6 @@ public class tk2dTextMesh : MonoBehaviour {
 	private bool awoken = false;
 
 	public string text {
-		get { return _text; }
 		set { _text = value; }
 	}
 
@@ -33,12 +32,10 @@ public class tk2dTextMesh : MonoBehaviour {
 	}
 
 	public int maxChars {
-		get { return _maxChars; }
 		set { _maxChars = value; }
 	}
 
 	public tk2dFontData font {
-		get { return _font; }
 		set { _font = value; }
 	}
 
