@@ -4,37 +4,23 @@ using UnityEngine;
 /// <summary>
 /// A sprite drawn from a sprite collection. Nothing is drawn: the collection, sprite id, colour
 /// and scale are kept, and spriteName tells the current sprite's name.
-/// Serialized state sits in [SerializeField] fields so that Instantiate copies it.
+/// The state sits in public fields, so that Instantiate copies it.
 /// </summary>
 public class tk2dBaseSprite : MonoBehaviour {
 	/// <summary>The sprite collection (a prefab or level may set it to `blank`).</summary>
 	public tk2dSpriteCollectionData collection;
 
-	[SerializeField] protected int _spriteId = 0;
-	[SerializeField] protected Color _color = new Color(1f, 1f, 1f, 1f);
-	[SerializeField] protected Vector3 _scale = new Vector3(1f, 1f, 1f);
-
-	public int spriteId {
-		set { _spriteId = value; }
-	}
-
-	public Color color {
-		get { return _color; }
-		set { _color = value; }
-	}
-
-	public Vector3 scale {
-		get { return _scale; }
-		set { _scale = value; }
-	}
+	public int spriteId = 0;
+	public Color color = new Color(1f, 1f, 1f, 1f);
+	public Vector3 scale = new Vector3(1f, 1f, 1f);
 
 	/// <summary>
 	/// The name of the current sprite in its collection ("" when it has none).
 	/// Setting it selects the sprite by name (set the collection first, if any).
 	/// </summary>
 	public string spriteName {
-		get { return collection == null ? "" : collection.NameOf(_spriteId); }
-		set { _spriteId = GetSpriteIdByName(value); }
+		get { return collection == null ? "" : collection.NameOf(spriteId); }
+		set { spriteId = GetSpriteIdByName(value); }
 	}
 
 	/// <summary>The id of the named sprite in this sprite's collection (a blank one is made if there is none).</summary>
@@ -45,7 +31,7 @@ public class tk2dBaseSprite : MonoBehaviour {
 
 	public void SwitchCollectionAndSprite(tk2dSpriteCollectionData newCollection, int newSpriteId) {
 		collection = newCollection;
-		_spriteId = newSpriteId;
+		spriteId = newSpriteId;
 	}
 }
 
@@ -55,10 +41,5 @@ public class tk2dSprite : tk2dBaseSprite {
 
 /// <summary>A sliced (nine-patch) sprite: it also keeps its dimensions.</summary>
 public class tk2dSlicedSprite : tk2dBaseSprite {
-	[SerializeField] protected Vector2 _dimensions = new Vector2(0f, 0f);
-
-	public Vector2 dimensions {
-		get { return _dimensions; }
-		set { _dimensions = value; }
-	}
+	public Vector2 dimensions = new Vector2(0f, 0f);
 }
