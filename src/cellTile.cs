@@ -146,11 +146,7 @@ public class cellTile {
 	/// The boss of the boss quest: one of the dungeon's monsters, that never carries the key.
 	/// </summary>
 	public void AddBoss() {
-		place(res.enemies["boss"], CONTAINS.monster);
-		container.name = "mMan_ " + id;
-		monster m = container.GetComponent<monster>();
-		m.ini(id);
-		dungeonManager.use.allMobs.Add(m);
+		dungeonManager.use.allMobs.Add(placeMonster(res.enemies["boss"], false));
 	}
 
 	public void AddPesant() {
@@ -174,19 +170,35 @@ public class cellTile {
 	/// </summary>
 	public void AddMonster() {
 		dungeonGenerator g = dungeonGenerator.use;
-		GameObject[] kinds = { g.monsterPrefab, g.batPrefab, g.skeletonPrefab };
-		GameObject prefab = kinds[UnityEngine.Random.Range(0, kinds.Length)];
+		GameObject prefab = anyMonster();
 		if (prefab.GetComponent<monster>().weaponType == monster.WEAPONTYPE.ranged) {
 			if (g.allowedRangedUnits > 0)
 				g.allowedRangedUnits--;
 			else
 				prefab = g.monsterPrefab;
 		}
+		dungeonManager.use.allMobs.Add(placeMonster(prefab, false));
+	}
+
+	/// <summary>
+	/// One of the dungeon's three kinds of monster, at random.
+	/// </summary>
+	GameObject anyMonster() {
+		dungeonGenerator g = dungeonGenerator.use;
+		GameObject[] kinds = { g.monsterPrefab, g.batPrefab, g.skeletonPrefab };
+		return kinds[UnityEngine.Random.Range(0, kinds.Length)];
+	}
+
+	/// <summary>
+	/// Puts a monster on the tile, named for the taps that find it, and sets it up for this tile.
+	/// </summary>
+	monster placeMonster(GameObject prefab, bool isArena) {
 		place(prefab, CONTAINS.monster);
 		container.name = "mMan_ " + id;
 		monster m = container.GetComponent<monster>();
+		m.isArena = isArena;
 		m.ini(id);
-		dungeonManager.use.allMobs.Add(m);
+		return m;
 	}
 
 	public void AddPot() {
@@ -252,14 +264,7 @@ public class cellTile {
 	/// counts toward none of the dungeon's kills.
 	/// </summary>
 	public void AddArenaMonster() {
-		dungeonGenerator g = dungeonGenerator.use;
-		GameObject[] kinds = { g.monsterPrefab, g.batPrefab, g.skeletonPrefab };
-		place(kinds[UnityEngine.Random.Range(0, kinds.Length)], CONTAINS.monster);
-		container.name = "mMan_ " + id;
-		monster m = container.GetComponent<monster>();
-		m.isArena = true;
-		m.ini(id);
-		dungeonManager.use.arenaMobs.Add(id, m);
+		dungeonManager.use.arenaMobs.Add(id, placeMonster(anyMonster(), true));
 		showInArena();
 	}
 
