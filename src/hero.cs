@@ -68,12 +68,7 @@ public class hero : MonoBehaviour {
 	/// first and then clears runes.usingFirstStrike.
 	/// </summary>
 	public IEnumerator firstStrikeBoost() {
-		tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
-		while (runes.use.usingFirstStrike) {
-			sprite.color = new Color(0.6f, 0.8f, 1f, 1f);
-			yield return 0;
-		}
-		sprite.color = new Color(1, 1, 1, 1);
+		return glowWhile(() => runes.use.usingFirstStrike, new Color(0.6f, 0.8f, 1f, 1f));
 	}
 
 	/// <summary>
@@ -81,9 +76,13 @@ public class hero : MonoBehaviour {
 	/// and then clears runes.usingPowerBoost.
 	/// </summary>
 	public IEnumerator powerBoost() {
+		return glowWhile(() => runes.use.usingPowerBoost, new Color(1f, 0.6f, 0.4f, 1f));
+	}
+
+	IEnumerator glowWhile(Func<bool> on, Color color) {
 		tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
-		while (runes.use.usingPowerBoost) {
-			sprite.color = new Color(1f, 0.6f, 0.4f, 1f);
+		while (on()) {
+			sprite.color = color;
 			yield return 0;
 		}
 		sprite.color = new Color(1, 1, 1, 1);
