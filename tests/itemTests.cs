@@ -168,12 +168,7 @@ public class itemTests
 	[Fact]
 	public void swordArmorSpikesShieldCritAndAgilityChangeTheFight()
 	{
-		combatTests.startRun(1, 7);
-		skillRes punch = gameState.Instance.playerHero.skills["dirtyPunch"];
-		punch.val = 0;
-		gameState.Instance.playerHero.skills["dirtyPunch"] = punch;
-		foreach (InventoryCell c in bar)
-			c.state = InventoryCell.STATE.empty;
+		runeTests.start();
 		monster cow = combatTests.reveal(x => x.monsterName == monster.MONSTERNAME.zombieCow);
 		cow.hp = 50;
 		int at = cow.attRate, hearts = gameState.Instance.hp;

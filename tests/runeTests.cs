@@ -10,7 +10,7 @@ public class runeTests
 	static List<InventoryCell> bar { get { return gameState.Instance.actionBarCells; } }
 
 	/// <summary>A run on dungeon 1 (see combatTests.startRun; Dirty Punch hurts nobody) with every cell open and these runes in the bar, in order.</summary>
-	static void start(params string[] runes)
+	internal static void start(params string[] runes)
 	{
 		combatTests.startRun(1, 7);
 		skillRes s = gameState.Instance.playerHero.skills["dirtyPunch"];
