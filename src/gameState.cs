@@ -276,9 +276,8 @@ public class gameState : MonoBehaviour {
 	/// </summary>
 	public void showDescription(int numDescID, string descID, GameObject descPic) {
 		monsterDescriptionCheck[numDescID] = true;
-		foreach (string line in ((TextAsset)Resources.Load("monsterBook", typeof(TextAsset))).text.Split('\n')) {
-			string[] f = line.Split('|');
-			if (f[0] != descID) continue;
+		string[] f;
+		if (res.monsterBook.TryGetValue(descID, out f)) {
 			Vector3 cam = Camera.main.transform.position;
 			GameObject book = Instantiate(res.menus["notifyMenu_monsterBook"], new Vector3(cam.x + 320, cam.y + 480, -5), Quaternion.identity) as GameObject;
 			book.GetComponent<notifyMenu_monsterBook>().SetMessageMob(f[2].Replace("\\n", "\n"), f[1], descPic);

@@ -15,6 +15,7 @@ public static class res {
 	public static Dictionary<string, item_loot> items_loot = data("items_loot", f => new item_loot(f[0], f[1], f[2].Replace("\\n", "\n"), f[3], f[4], bool.Parse(f[5]), int.Parse(f[6]), f[7], f[8], int.Parse(f[9]), int.Parse(f[10])));
 	public static Dictionary<string, miniAchievement> ma_description = data("miniAchievements", f => new miniAchievement { id = f[0], name = f[1], price = int.Parse(f[2]) });
 	public static Dictionary<string, facebookHeroRes> facebookHero_dict = data("facebookHeroes", f => new facebookHeroRes { picID = f[1] });
+	public static Dictionary<string, string[]> monsterBook = data("monsterBook", f => f);	// by descID: name, description
 
 	/// <summary>
 	/// The lines of a data file (Assets/Resources/<name>.txt) by their first field; fields are
