@@ -114,9 +114,11 @@ public class mainMenuTests
 	{
 		play.start(0, () => saved(30));
 		Assert.Contains("Please rate it", play.run("wait 3;show"));
-		play.run("tap 440 480;wait 1");
+		play.run("wait 2;tap 440 280;wait 1");
 		Assert.Equal(1, PlayerPrefs.GetInt("dontAskRate", 0));
-		Assert.DoesNotContain("Please rate it", play.run("show"));
+		string shown = play.run("show");
+		Assert.DoesNotContain("Please rate it", shown);
+		Assert.Contains("button hero at 320,520", shown);
 		string prefs = Host.playerPrefsPath;
 		Host.Reset();
 		Host.playerPrefsPath = prefs;
@@ -129,6 +131,9 @@ public class mainMenuTests
 
 		play.start(0, () => saved(5));
 		Assert.Contains("Like us on Facebook", play.run("wait 3;show"));
+		shown = play.run("wait 2;tap 200 280;wait 1;show");
+		Assert.DoesNotContain("Like us on Facebook", shown);
+		Assert.Contains("button hero at 320,520", shown);
 		Assert.Empty(Host.errors);
 	}
 
