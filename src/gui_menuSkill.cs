@@ -16,7 +16,7 @@ public class gui_menuSkill : baseButton {
 	{
 		infoMenu.gameObject.SetActiveRecursively(true);
 		infoMenu.INI_showSkill(skillID, this);
-		isPressed = false;
 		yield return 0;
+		isPressed = false;
 	}
 }

@@ -48,6 +48,7 @@ public class heroTests
 		play.run("tap 600 900;wait 0.5");
 		Assert.False(panel().gameObject.activeSelf);
 		Assert.Equal("actionBarIcon", GameObject.Find("dirtyPunch").GetComponent<gui_menuSkill>().sprBorder.spriteName);
+		Assert.Contains("text \"Dirty Punch [1]\\nEach turn", play.run("tap 390 600;wait 0.5;show"));	// and it opens again
 		Assert.Empty(Host.errors);
 	}
 
