@@ -354,9 +354,8 @@ public class monster : baseObject
         System.Random rnd = new System.Random();
         int percent = rnd.Next(0, 100);
         
-        // rnd.Next(0, 100) returns 0 to 99 and the test is <=, so a chance of 0 still stuns 1 time
-        // in 100.
-        if(percent <= gameState.Instance.playerHero.skills[gameState.Instance.hScript.skill3ID].chance){
+        // rnd.Next(0, 100) returns 0 to 99 and the test is <, so a chance of N stuns N times in 100.
+        if(percent < gameState.Instance.playerHero.skills[gameState.Instance.hScript.skill3ID].chance){
             StartCoroutine(Stuned(1));
         }
 
@@ -675,7 +674,6 @@ public class monster : baseObject
         // the sheep.
         s.cashedHP = Mathf.CeilToInt(hp / 2);
 
-        s.attRate = Mathf.CeilToInt(Mathf.Clamp(attRate / 2, 1, 9999));
         s.hp = Mathf.CeilToInt(Mathf.Clamp(hp / 2, 1, 9999));
 
         s.hasKey = hasKey;
@@ -696,6 +694,7 @@ public class monster : baseObject
         s.ShadowHandler(s.parentTile.id);
         s.parentTile.canPass = false;
         s._monsterEvents();
+        s.attRate = Mathf.CeilToInt(Mathf.Clamp(attRate / 2, 1, 9999));
         // The sheep stands on an opened tile, so it takes taps at once.
         s.StartCoroutine(s.coClick());
         Destroy(gameObject);
@@ -720,8 +719,7 @@ public class monster : baseObject
 
         Vector3 cellPos = cell.selfObject.transform.position;
 
-        // Depth still uses the old tile's row, because parentTile is changed only further down.
-        gameObject.transform.position = new Vector3(cellPos.x, cellPos.y, 50 + parentTile.row * 2);
+        gameObject.transform.position = new Vector3(cellPos.x, cellPos.y, 50 + cell.row * 2);
 
         parentTile._contains = cellTile.CONTAINS.nothing;
         parentTile.container = null;
@@ -1036,7 +1034,7 @@ public class monster : baseObject
         System.Random rnd = new System.Random();
         int percent = rnd.Next(0, 100);
 
-        if(percent > gameState.Instance.playerHero.skills[gameState.Instance.hScript.skill1ID].chance) return false;
+        if(percent >= gameState.Instance.playerHero.skills[gameState.Instance.hScript.skill1ID].chance) return false;
 
         gameState.Instance.StartCoroutine(gameState.Instance.hScript.PlayAnim(hero.ANIMTYPE._Hurt));
         gameState.Instance.StartCoroutine(guiController.use.showTextSplash(gameState.Instance.hScript.selfTransform.position, "Dodged"));

@@ -12,7 +12,13 @@ public class runeTests
 	/// <summary>A run on dungeon 1 (see combatTests.startRun; Dirty Punch hurts nobody) with every cell open and these runes in the bar, in order.</summary>
 	internal static void start(params string[] runes)
 	{
-		combatTests.startRun(1, 7);
+		start(1, runes);
+	}
+
+	/// <summary>The same on dungeon n.</summary>
+	internal static void start(int n, params string[] runes)
+	{
+		combatTests.startRun(n, 7);
 		skillRes s = gameState.Instance.playerHero.skills["dirtyPunch"];
 		s.val = 0;
 		gameState.Instance.playerHero.skills["dirtyPunch"] = s;
@@ -89,12 +95,12 @@ public class runeTests
 	[Fact]
 	public void polymorphMakesATappableSheepThatMoveEnemySendsToAFreeTile()
 	{
-		start("Polymorph", "Move enemy");
+		start(30, "Polymorph", "Move enemy");
 		monster cow = reveal(x => x.monsterName == monster.MONSTERNAME.zombieCow);
 		cellTile tile = cow.parentTile;
 		List<cellTile> blocked = cow.blockedArea;
 		Assert.NotEmpty(blocked);
-		int hp = cow.hp;
+		int hp = cow.hp, at = cow.attRate;
 		use(0);
 		combatTests.tap(cow.gameObject);
 		play.run("tap 320 460;wait 0.5");	// the sheep's page of the monster book
@@ -102,6 +108,7 @@ public class runeTests
 		Assert.True(cow == null);
 		Assert.Equal(monster.MONSTERNAME.sheep, sheep.monsterName);
 		Assert.Equal(Mathf.Max(hp / 2, 1), sheep.hp);
+		Assert.Equal(Mathf.Max(at / 2, 1), sheep.attRate);	// not the sheep's own roll (7 here)
 		Assert.Same(sheep.gameObject, tile.container);
 		Assert.All(blocked, t => Assert.False(t.blocked));
 
@@ -119,6 +126,7 @@ public class runeTests
 		Assert.False(dm.activeMobs.ContainsKey(tile.id));
 		Assert.True(tile._contains == cellTile.CONTAINS.nothing && to._contains == cellTile.CONTAINS.monster);
 		Assert.Equal(to.selfObject.transform.position.x, sheep.transform.position.x);
+		Assert.Equal(50 + 2 * to.row, sheep.transform.position.z);
 
 		sheep.hp = 20;
 		combatTests.tap(sheep.gameObject);
