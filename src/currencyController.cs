@@ -203,14 +203,14 @@ public class currencyController : MonoBehaviour
 		float timer = 0;
 		int _a = 0;
 		
-		// Counts from currentValue to amount over about one second, then holds for 0.5 s. With
-		// amount 0 the count is skipped and only the hold runs.
+		// Counts from currentValue up or down to amount over about one second, then holds for
+		// 0.5 s. With amount 0 the count is skipped and only the hold runs.
 		while(timer < 0.5f)
 		{
 		if (curText != null)
 		{
 			// run amount to end value
-			if (_a < amount) 
+			if (_a != amount) 
 			{
 				t += Time.deltaTime * 1f;
 				// The Lerp target is amount itself, so amount must be the final total to show,

@@ -42,9 +42,18 @@ public class itemTests
 		tapCell(1, true);
 		Assert.Contains("text \"Not enough coins\"", play.run("show"));
 		Assert.Equal(InventoryCell.STATE.upgrade, bar[1].state);
+		// bought while a gold's popup still counts, then more gold: the popup counts down and ends
 		gameState.Instance.coins = 60;
-		tapCell(1, true);
-		Assert.Equal(10, gameState.Instance.coins);
+		List<cellTile> free = freeTiles();
+		free[0].AddGold();
+		free[1].AddGold();
+		Vector3 first = free[0].selfObject.transform.position, second = free[1].selfObject.transform.position;
+		free[0].Open();
+		free[1].Open();
+		play.run("wait 0.5;tap " + first.x + " " + first.y + ";wait 0.1;tap 442 120;wait 0.4;tap 200 500;wait 0.6");
+		Assert.Contains("text \"16\" at 75,880", play.run("tap " + second.x + " " + second.y + ";wait 1.5;show"));
+		Assert.DoesNotContain("at 75,880", play.run("wait 5;show"));
+		Assert.Equal(16, gameState.Instance.coins);
 		Assert.Equal(InventoryCell.STATE.empty, bar[1].state);
 		Assert.Equal(InventoryCell.STATE.upgrade, bar[2].state);
 
