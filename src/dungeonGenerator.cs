@@ -661,14 +661,13 @@ public class dungeonGenerator : MonoBehaviour
 				cellTile _cell = cellTilesList[placeID];
 				
 				if(_cell.filled == false){
-					// For the first 25 tries a trap needs a cell with no trap beside it. Both
-					// branches place a trap, so in practice any free cell gets one.
-					if(attemps < 25 && !checkForTraps(placeID)){
+					// For the first 25 tries a trap needs a cell that checkForTraps lets through
+					// (two traps beside it never, one about half the time); later tries take any
+					// free cell. A refused cell counts as a try.
+					if(attemps >= 25 || !checkForTraps(placeID)){
 						_cell.AddTrap();
 						break;
 					}
-					_cell.AddTrap();
-					break;
 				}
 				attemps++;
 			}

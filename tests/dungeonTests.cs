@@ -73,6 +73,12 @@ public class dungeonTests
 		Assert.Equal(1f, exitTile.container.transform.Find("door1").GetComponent<tk2dSprite>().color.a);
 		Assert.Contains("sounds/closeDoor", Host.played);
 		Assert.Empty(Host.errors);
+
+		// traps keep apart: on this dungeon the rule once put a trap between two others
+		play.dungeon(10, 163);
+		List<cellTile> traps = tiles.FindAll(t => t._contains == cellTile.CONTAINS.trap);
+		Assert.NotEmpty(traps);
+		Assert.All(traps, t => Assert.True(traps.FindAll(n => steps(n, t) == 1).Count < 2, "trap " + t.id));
 	}
 
 	[Fact]
