@@ -30,6 +30,10 @@ public class base_messenger : MonoBehaviour {
 		Messenger.CoAddListener("closeMenu", closeMenu);
 	}
 
+	void OnDisable(){
+		Messenger.CoRemoveListener("closeMenu", closeMenu);
+	}
+
 	public virtual IEnumerator closeMenu()
 	{
 		if(dungeonManager.use != null){

@@ -718,7 +718,7 @@ public class dungeonManager : MonoBehaviour {
     }
 
     //Spr Animation object Start
-    public struct keyStruct {
+    public class keyStruct {
         public GameObject keyObj;
         public GameObject keyPrefab;
         public tk2dAnimatedSprite spr;

@@ -149,14 +149,14 @@ public class fishing_miniGame : MonoBehaviour {
 					// count as a hook attempt.
 					if (hit.collider.name == "button") { }
 					else {
-						if (!paused) {
+						if (!paused && !pressed) {
 							yield return new WaitForSeconds(0.01f);
 							StartCoroutine( hook() );
 							pressed = true;
 						}
 					}
 				} else {
-					if (!paused) {
+					if (!paused && !pressed) {
 						yield return new WaitForSeconds(0.01f);
 						StartCoroutine( hook() );
 						pressed = true;

@@ -23,10 +23,10 @@ public class glass_glow : MonoBehaviour {
 		float timer = 0f;
 		while(true){
 			// When the pick repeats the last one, rerolls in a loop without yielding until a
-			// different sprite comes up.
-			if(pieceNum == lastNum){
+			// different sprite comes up; a single sprite glows again and again.
+			if(pieceNum == lastNum && glowSprites.Length > 1){
 				pieceNum = Random.Range(0, glowSprites.Length);
-			}else if(pieceNum != lastNum){
+			}else{
 				lastNum = pieceNum;
 				timer = Random.Range(0.5f, 2);
 				yield return StartCoroutine(tween.use.alpha(glowSprites[pieceNum], 0.7f, timer));

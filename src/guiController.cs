@@ -409,7 +409,8 @@ public class guiController : MonoBehaviour
 					break;
 				}
 			}
-		}else if(!changed)
+		}
+		if(!changed)
 		{
 			GameObject g = Instantiate(curr_res,new Vector3(Camera.main.transform.position.x-375,880,-9.6f),Quaternion.identity) as GameObject;
 			g.layer = 15;

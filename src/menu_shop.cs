@@ -23,13 +23,16 @@ public class menu_shop : MonoBehaviour {
 	
 	// Use this for initialization
 	public void OnEnable () {
-		// Listeners are added on every enable, and OnDisable removes none.
+		// Listeners are added on every enable, and OnDisable removes them.
 		Messenger.CoAddListener("buyHP", buyHP);
 		Messenger.CoAddListener("buyAT", buyAT);
 		Messenger.CoAddListener("menuExitShop", menuExit);
 	}
 	
 	public void OnDisable(){
+		Messenger.CoRemoveListener("buyHP", buyHP);
+		Messenger.CoRemoveListener("buyAT", buyAT);
+		Messenger.CoRemoveListener("menuExitShop", menuExit);
 	}
 	
 	void checkMoney(){

@@ -302,7 +302,7 @@ public class monster : baseObject
     /// <summary>
     /// Attack is rebuilt from baseAttack, minus the armor summed from the action bar, plus buffs,
     /// minus debuffs. Example: base 10, armor 3, buffs 2, debuffs 1 gives 8. attRate then clamps
-    /// the result to at least 1.
+    /// the result to at least 1, and a berserk zombie cow keeps it doubled.
     /// </summary>
     public void calcAtt(){
 
@@ -342,6 +342,7 @@ public class monster : baseObject
         // Runs after the text colour is committed; the attRate setter writes and commits the
         // number itself.
         attRate = baseAttack - _c + attackBuffs - attackDebufs;
+        if(isBerseker) attRate += attRate;
     }
 
     public virtual void monsterActions(){}

@@ -22,7 +22,7 @@ public class notifyMenu_exitGame : MonoBehaviour {
 	}
 	
 	void OnDisable(){
-
+		Messenger.CoRemoveListener("closeMenu", closeMenu);
 	}
 
 	IEnumerator closeMenu()

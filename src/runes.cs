@@ -572,7 +572,7 @@ public class runes : MonoBehaviour {
 						float atVal = 0.4f;
 						
 						foreach(monster _m in tempDict.Values){
-							if(m.abilities != monster.ABILITIES.magicResistance){
+							if(_m.abilities != monster.ABILITIES.magicResistance){
 								// With the target at 4 hp, the fractions go 0.4, 0.3, 0.2, then
 								// stay at 0.15, giving 2, 2, 1, 1 damage.
 								totalDamage = Mathf.CeilToInt(m.hp*atVal);

@@ -41,14 +41,16 @@ public class tutorial_notify : MonoBehaviour {
 	void OnDisable()
 	{
 		Messenger.CoRemoveListener("closeMenu", closeMenu);
+		Messenger.RemoveListener("proceedTutorial", nextPart);
 	}
 	
 	void nextPart()
 	{
 		// Once the last part is reached, the next call grants 150 coins and closes. once stops
 		// repeated taps during the slide from paying again.
-		if (part >= 4 && !once)
+		if (part >= 4)
 		{
+			if (once) return;
 			once = true;
 			gameState.Instance.coins += 150;
 			StartCoroutine(closeMenu());

@@ -168,7 +168,14 @@ public class dungeonTests
 
 		monster keeper = dungeonManager.use.allMobs.Find(m => m.hasKey);
 		dungeonManager.use.createKey(keeper.transform.position);
-		tap(dungeonManager.use.key.keyObj);
+		dungeonManager.keyStruct key = dungeonManager.use.key;
+		play.run("wait 0.5");
+		tap(key.keyObj);
+		for (int i = 0; i < 20 && !key.clicked; i++)
+			Host.Step();
+		float y = key.selfTransform.position.y;
+		play.run("wait 0.06");
+		Assert.Equal(y, key.selfTransform.position.y);		// once clicked, it stops bobbing before it flies
 		play.run("wait 2");
 		Assert.True(dungeonManager.use.key.keyObj == null);
 		Assert.Equal(0f, exitObject.transform.Find("door1").GetComponent<tk2dSprite>().color.a);

@@ -203,6 +203,10 @@ public class itemTests
 		combatTests.tap(cow.gameObject);
 		Assert.Equal(30, cow.hp);							// a critical strike, and no blow back
 		Assert.Equal(9, bar[3].amount);
+		cow.hp = 2;											// berserk: twice the attack, kept as a second armor comes and goes
+		guiController.use.AddLootToInventory(item("Armor"));
+		tapCell(bar.FindLastIndex(c => c.state == InventoryCell.STATE.filled), true);
+		Assert.Equal(2 * (at - 1), cow.attRate);
 
 		nextDungeon();
 		Assert.Equal(101, dungeonManager.use.critChance);

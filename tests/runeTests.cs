@@ -66,10 +66,14 @@ public class runeTests
 		Assert.Equal(hearts, gameState.Instance.hp);	// the tap cast the rune, the monster struck nobody
 		Assert.False(runes.use.isUsingRune);
 
-		use(1);				// thunder: half the target's hearts, then 0.4 of what it has left to the other
+		monster resistant = reveal(x => x != cow && x != gob && !x.parentTile.blocked);
+		resistant.abilities = monster.ABILITIES.magicResistance;
+		int resistantHp = resistant.hp;
+		use(1);				// thunder: half the target's hearts, then 0.4 of what it has left to the other, none to the resistant one
 		combatTests.tap(cow.gameObject);
 		Assert.Equal(18, cow.hp);
 		Assert.Equal(32, gob.hp);
+		Assert.Equal(resistantHp, resistant.hp);
 		use(2);
 		combatTests.tap(cow.gameObject);
 		Assert.True(cow.isFreezed);

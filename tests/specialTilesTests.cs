@@ -164,7 +164,7 @@ public class specialTilesTests
 		for (int i = 0; i < 5; i++) {
 			while (!f.fishHooked)
 				Host.Step();
-			play.run("tap 320 480;wait 0.3");
+			play.run((i == 0 ? "tap 320 480;" : "") + "tap 320 480;wait 0.3");	// a quick second tap counts once
 		}
 		string shown = play.run("show");
 		Assert.Contains("text \"chain: 5\"", shown);
