@@ -281,20 +281,20 @@ public class monster : baseObject
 
 
     private void checkPlayerArmor(){
-        int _c = 0;
+        int armor = 0;
         foreach(InventoryCell _cell in gameState.Instance.actionBarCells){
             if(_cell.state == InventoryCell.STATE.filled &&
                _cell._item.type == item_loot.TYPE.armor_type){
-                _c += _cell._item.damageValue;
+                armor += _cell._item.damageValue;
             }
         }
-        if(_c == 0) return;
+        if(armor == 0) return;
 
 
         attRate = cashedAT;
-        attRate -= _c;
+        attRate -= armor;
 
-        guiController.use.createLootInfo(_c, "swords", selfTransform.position, "- ");
+        guiController.use.createLootInfo(armor, "swords", selfTransform.position, "- ");
         aT.color = new Color(1f,0.28235295f,0f,1f);
         aT.Commit();
     }
@@ -306,12 +306,12 @@ public class monster : baseObject
     /// </summary>
     public void calcAtt(){
 
-        int _c = 0;
+        int armor = 0;
         
         foreach(InventoryCell _cell in gameState.Instance.actionBarCells){
             if(_cell.state == InventoryCell.STATE.filled &&
                _cell._item.type == item_loot.TYPE.armor_type){
-                _c += _cell._item.damageValue;
+                armor += _cell._item.damageValue;
             }
         }
 
@@ -320,10 +320,10 @@ public class monster : baseObject
         // orange.
         aT.color = new Color(1,1,1,1);
         
-        if(_c != 0){
+        if(armor != 0){
             // Floating loot info is shown only for tiles already opened, so hidden monsters give
             // no hint.
-            if(parentTile.opened) guiController.use.createLootInfo(_c, "swords", selfTransform.position, "- ");
+            if(parentTile.opened) guiController.use.createLootInfo(armor, "swords", selfTransform.position, "- ");
             aT.color = new Color(1f,0.28235295f,0f,1f);
         }
         
@@ -341,7 +341,7 @@ public class monster : baseObject
 
         // Runs after the text colour is committed; the attRate setter writes and commits the
         // number itself.
-        attRate = baseAttack - _c + attackBuffs - attackDebufs;
+        attRate = baseAttack - armor + attackBuffs - attackDebufs;
         if(isBerseker) attRate += attRate;
     }
 
@@ -602,7 +602,7 @@ public class monster : baseObject
             // 26 is excluded by the integer Random.Range.
             int hp = Mathf.FloorToInt(baseHP + gameState.Instance.tempDungeonNum * 0.5f);
             
-            hp =  UnityEngine.Random.Range(Mathf.CeilToInt((float)hp * hpPower.x), Mathf.FloorToInt(hp * hpPower.y));
+            hp =  UnityEngine.Random.Range(Mathf.CeilToInt(hp * hpPower.x), Mathf.FloorToInt(hp * hpPower.y));
             this.hp = hp;
             cashedHP = this.hp;
 
@@ -610,7 +610,7 @@ public class monster : baseObject
             // from attackPower, rounded up.
             int at = Mathf.FloorToInt(_at + gameState.Instance.tempDungeonNum * 0.1f);
 
-            at = Mathf.CeilToInt(UnityEngine.Random.Range((float)at * attackPower.x, (float)at * attackPower.y));
+            at = Mathf.CeilToInt(UnityEngine.Random.Range(at * attackPower.x, at * attackPower.y));
 
             _at = at;
         }
@@ -618,14 +618,11 @@ public class monster : baseObject
         {
             // A boss ignores baseHP and gets 10 hp per depth level; at depth 0 it starts with 0 hp
             // and the setter sends it into DestroySelf.
-            int hp = 10 * gameState.Instance.tempDungeonNum;
-            this.hp = hp;
+            this.hp = 10 * gameState.Instance.tempDungeonNum;
 
             cashedHP = this.hp;
 
-            int at = Mathf.FloorToInt(2 + gameState.Instance.tempDungeonNum * 0.1f);
-
-            _at += at;
+            _at += Mathf.FloorToInt(2 + gameState.Instance.tempDungeonNum * 0.1f);
         }
 
         cashedAT = _at;
@@ -649,39 +646,38 @@ public class monster : baseObject
     /// </summary>
     public void Polymorph()
     {
-        GameObject g = null;
-        g = res.enemies["sheep"];
+        GameObject sheepPrefab = res.enemies["sheep"];
 
         dungeonManager.use.poofEffectPool.Spawn(new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, -8), Quaternion.identity);
         
-        GameObject monster = Instantiate(g, new Vector3(transform.position.x, transform.position.y, 50 + parentTile.row * 2), Quaternion.identity) as GameObject;
+        GameObject sheepObject = Instantiate(sheepPrefab, new Vector3(transform.position.x, transform.position.y, 50 + parentTile.row * 2), Quaternion.identity) as GameObject;
 
-        monster.GetComponent<baseObject>().parentTile = parentTile;
-        monster.name = "mMan_ " + parentTile.id;
+        sheepObject.GetComponent<baseObject>().parentTile = parentTile;
+        sheepObject.name = "mMan_ " + parentTile.id;
 
-        monster s = monster.GetComponent<monster>();
+        monster sheep = sheepObject.GetComponent<monster>();
 
-        s.ini(parentTile.id);
+        sheep.ini(parentTile.id);
         // The old entry is removed before Add, because Dictionary.Add throws on a duplicate key.
         dungeonManager.use.activeMobs.Remove(parentTile.id);
 
-        dungeonManager.use.activeMobs.Add(parentTile.id, s);
-        s.parentTile = parentTile;
-        s.parentTile._contains = cellTile.CONTAINS.monster;
-        s.parentTile.filled = true;
-        s.parentTile.container = monster;
-        s.parentTile.bsObjScript = (baseObject)monster.GetComponent<baseObject>();
+        dungeonManager.use.activeMobs.Add(parentTile.id, sheep);
+        sheep.parentTile = parentTile;
+        sheep.parentTile._contains = cellTile.CONTAINS.monster;
+        sheep.parentTile.filled = true;
+        sheep.parentTile.container = sheepObject;
+        sheep.parentTile.bsObjScript = sheepObject.GetComponent<baseObject>();
         // Set after ini, which rolls its own hp; the later hp write also runs the hurt effects on
         // the sheep.
-        s.cashedHP = Mathf.CeilToInt(hp / 2);
+        sheep.cashedHP = Mathf.CeilToInt(hp / 2);
 
-        s.hp = Mathf.CeilToInt(Mathf.Clamp(hp / 2, 1, 9999));
+        sheep.hp = Mathf.CeilToInt(Mathf.Clamp(hp / 2, 1, 9999));
 
-        s.hasKey = hasKey;
+        sheep.hasKey = hasKey;
 
-        s.monsterName = MONSTERNAME.sheep;
+        sheep.monsterName = MONSTERNAME.sheep;
 
-        if(monsterName == MONSTERNAME.boss) s.wasBoss = true;
+        if(monsterName == MONSTERNAME.boss) sheep.wasBoss = true;
 
         foreach (cellTile _c in blockedArea)
         {
@@ -692,12 +688,12 @@ public class monster : baseObject
             gameState.Instance.StartCoroutine(tween.use.ScaleObject(markPrefabs[i], 0, 0.1f, tween.OBJSTATE.Destroy));
 
 
-        s.ShadowHandler(s.parentTile.id);
-        s.parentTile.canPass = false;
-        s._monsterEvents();
-        s.attRate = Mathf.CeilToInt(Mathf.Clamp(attRate / 2, 1, 9999));
+        sheep.ShadowHandler(sheep.parentTile.id);
+        sheep.parentTile.canPass = false;
+        sheep._monsterEvents();
+        sheep.attRate = Mathf.CeilToInt(Mathf.Clamp(attRate / 2, 1, 9999));
         // The sheep stands on an opened tile, so it takes taps at once.
-        s.StartCoroutine(s.coClick());
+        sheep.StartCoroutine(sheep.coClick());
         Destroy(gameObject);
     }
 
@@ -729,7 +725,7 @@ public class monster : baseObject
         cell.filled = true;
 
         cell._contains = cellTile.CONTAINS.monster;
-        cell.bsObjScript = (baseObject)GetComponent<baseObject>();
+        cell.bsObjScript = GetComponent<baseObject>();
 
         dungeonManager.use.activeMobs.Remove(parentTile.id);
         dungeonManager.use.activeMobs.Add(cell.id, this);
@@ -766,7 +762,7 @@ public class monster : baseObject
         freezeSteps += _amount;
 
         GameObject textObj = Instantiate(dungeonManager.use.textPrefab, new Vector3(this.gameObject.transform.position.x - 25, this.gameObject.transform.position.y + 25, 1), Quaternion.identity) as GameObject;
-        textObj.layer = 9;
+        textObj.layer = dungeonManager.guiLayerId;
         tk2dTextMesh txt = textObj.GetComponent<tk2dTextMesh>();
         txt.scale = new Vector3(0.8f, 0.8f, 0.8f);
 
@@ -832,7 +828,7 @@ public class monster : baseObject
         blinkColor = new Color(0, 120 / 255f, 0, 1);
 
         GameObject textObj = Instantiate(dungeonManager.use.textPrefab, new Vector3(this.gameObject.transform.position.x - 25, this.gameObject.transform.position.y + 25, -8), Quaternion.identity) as GameObject;
-        textObj.layer = 9;
+        textObj.layer = dungeonManager.guiLayerId;
         tk2dTextMesh txt = textObj.GetComponent<tk2dTextMesh>();
         txt.scale = new Vector3(0.8f, 0.8f, 0.8f);
 
@@ -911,7 +907,7 @@ public class monster : baseObject
         dungeonManager.use.checkMobs(this);
 
         GameObject textObj = Instantiate(dungeonManager.use.textPrefab, new Vector3(this.gameObject.transform.position.x - 25, this.gameObject.transform.position.y + 25, -8), Quaternion.identity) as GameObject;
-        textObj.layer = 9;
+        textObj.layer = dungeonManager.guiLayerId;
         textObj.transform.parent = transform;
         tk2dTextMesh txt = textObj.GetComponent<tk2dTextMesh>();
         txt.scale = new Vector3(0.8f, 0.8f, 0.8f);
@@ -1279,9 +1275,9 @@ public class monster : baseObject
 
     }
 
-    private item_loot randomLoot(Dictionary<string, item_loot> temp)
+    private item_loot randomLoot(Dictionary<string, item_loot> lootTable)
     {
-        List<string> _keys = new List<string>(temp.Keys);
+        List<string> _keys = new List<string>(lootTable.Keys);
 
         string randomKey = _keys[UnityEngine.Random.Range(0, _keys.Count)];
 
@@ -1289,9 +1285,7 @@ public class monster : baseObject
 
         // Builds a new item from the template so the player's copy never shares state with the
         // resource table.
-        item_loot _item = new item_loot(original.nameID, original.sprID, original.descriptionID, original.quantity.ToString(), original.type.ToString(), original.isCastable, original.salvageCost, original.salvage_type.ToString(), original.loot_type.ToString(), original.durability, original.damageValue);
-
-        return _item;
+        return new item_loot(original.nameID, original.sprID, original.descriptionID, original.quantity.ToString(), original.type.ToString(), original.isCastable, original.salvageCost, original.salvage_type.ToString(), original.loot_type.ToString(), original.durability, original.damageValue);
     }
 
     /// <summary>
@@ -1316,19 +1310,19 @@ public class monster : baseObject
         else if (UnityEngine.Random.Range(0, 101) > 5)
         {
             // add hearts
-            int _hb = 2 * Mathf.CeilToInt(gameState.Instance.tempDungeonNum * 0.25f);
+            int hearts = 2 * Mathf.CeilToInt(gameState.Instance.tempDungeonNum * 0.25f);
 
-            dungeonManager.use.heartAmount += _hb;
-            guiController.use.createLootInfo(_hb, "hearts",gameObject.transform.position, "+ ");
+            dungeonManager.use.heartAmount += hearts;
+            guiController.use.createLootInfo(hearts, "hearts",gameObject.transform.position, "+ ");
         }
         else
         {
             // add money
-            int _cob = 2 * Mathf.RoundToInt(gameState.Instance.tempDungeonNum * 0.3f);
+            int coins = 2 * Mathf.RoundToInt(gameState.Instance.tempDungeonNum * 0.3f);
 
             dungeonGenerator.use.StartCoroutine(soundManager.Instance.playSound(res.music["coins_1"]));
-            guiController.use.createCurrencyInformer(_cob, "coins");
-            guiController.use.createLootInfo(_cob, "coins", gameObject.transform.position, "+ ");
+            guiController.use.createCurrencyInformer(coins, "coins");
+            guiController.use.createLootInfo(coins, "coins", gameObject.transform.position, "+ ");
         }
     }
 
