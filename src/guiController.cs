@@ -101,7 +101,7 @@ public class guiController : MonoBehaviour
 	{
 		// Runs once per pooled object when the pool creates it; the font and orange tint are set
 		// here so spawns only change the text.
-		target.layer = 9;
+		target.layer = dungeonManager.guiLayerId;
 		tk2dTextMesh textPref = target.GetComponent<tk2dTextMesh>();
 		GameObject font = Resources.Load("collections/dungelot_fontdata") as GameObject;
 		textPref.font = font.GetComponent<tk2dFontData>();
@@ -143,7 +143,7 @@ public class guiController : MonoBehaviour
 		gameState.Instance.StartCoroutine(gameState.Instance.NextLevel());
 	}
 	
-	public IEnumerator createBubles(valTYPE vTYPE,Vector3 fP)
+	public IEnumerator createBubles(valTYPE vTYPE,Vector3 fromPosition)
 	{
 		
 		Vector3 toPosition = new Vector3(0,0,0);
@@ -171,17 +171,17 @@ public class guiController : MonoBehaviour
 		// and are destroyed after 0.5 s.
 		for(int i = 0; i < 3; ++i)
 		{
-			GameObject o = Instantiate(sprPrefab,fP,Quaternion.identity) as GameObject;
+			GameObject o = Instantiate(sprPrefab,fromPosition,Quaternion.identity) as GameObject;
 			tk2dSprite spr = o.GetComponent<tk2dSprite>();
 			spr.SwitchCollectionAndSprite(dungeonManager.use.sprDatas[2],0);
 			spr.spriteId = spr.GetSpriteIdByName(sprID);
 			oList.Add(o);
-			o.layer = 9;
+			o.layer = dungeonManager.guiLayerId;
 			o.transform.position = new Vector3(o.transform.position.x,o.transform.position.y,-9);
 			
 			spr.scale = new Vector3(sc,sc,sc);
 			
-			StartCoroutine(tween.use.moveByTime(o.transform,new Vector3(fP.x + UnityEngine.Random.Range(-80,80),fP.y + UnityEngine.Random.Range(-80,80),-9),0.1f));
+			StartCoroutine(tween.use.moveByTime(o.transform,new Vector3(fromPosition.x + UnityEngine.Random.Range(-80,80),fromPosition.y + UnityEngine.Random.Range(-80,80),-9),0.1f));
 		}
 		
 		yield return new WaitForSeconds(0.15f);
@@ -202,7 +202,7 @@ public class guiController : MonoBehaviour
 	#region lootInformer and currencyInformer block	
 	public enum CURTYPE{none,coins,blueCrystalls,redCrystalls,yellowCrystalls,food,hearts,swords};
 	
-	public void createLootInfo(Int32 amount,String curType,Vector3 _pos,String t)
+	public void createLootInfo(Int32 amount,String curType,Vector3 _pos,String prefix)
 	{
 		String spriteID = null;
 		tk2dSpriteCollectionData col_Data = null;
@@ -248,7 +248,7 @@ public class guiController : MonoBehaviour
 		// (food, none) pass a null collection.
 		GameObject g = Instantiate(lootInfo_res,new Vector3(_pos.x-30,_pos.y + 60,-9),Quaternion.identity) as GameObject;
 		lootInformerController _liInf = g.GetComponent<lootInformerController>();
-		_liInf.INI(spriteID,amount,col_Data,t);
+		_liInf.INI(spriteID,amount,col_Data,prefix);
 	}
 	
 	public IEnumerator showDamage(Vector3 pos,Int32 dmg)
@@ -341,18 +341,18 @@ public class guiController : MonoBehaviour
 		GameObject g = Instantiate(curr_res,new Vector3(-350,880,-9.6f),Quaternion.identity) as GameObject;
 		g.layer = 15;
 		
-		currencyController _liInf = g.GetComponent<currencyController>();
-		_liInf.INI(curAm,0,curType);
+		currencyController curInformer = g.GetComponent<currencyController>();
+		curInformer.INI(curAm,0,curType);
 		
-		StartCoroutine(_liInf.coShowFixed());
+		StartCoroutine(curInformer.coShowFixed());
 		
-		return _liInf;
+		return curInformer;
 	}
 	
 	public void createCurrencyInformer(Int32 amount,String curType)
 	{
 		var changed = false;
-		Int32 prevAmount = 0;
+		Int32 newAmount = 0;
 		Int32 curAm = 0;
 		CURTYPE cur = (CURTYPE)Enum.Parse(typeof(CURTYPE),curType);
 		var dropSoundName = new String[]{"Drop_Gem_02","Drop_Gem_01"};
@@ -363,16 +363,16 @@ public class guiController : MonoBehaviour
 			curAm = dungeonManager.use.goldAmount;
 			dungeonManager.use.goldAmount += amount;
 	
-			// prevAmount actually holds the total after adding, which is what the informer counts
-			// up to from curAm.
-			prevAmount = dungeonManager.use.goldAmount;
+			// newAmount holds the total after adding, which is what the informer counts up to
+			// from curAm.
+			newAmount = dungeonManager.use.goldAmount;
 			break;
 			
 			case CURTYPE.blueCrystalls:
 			StartCoroutine(soundManager.Instance.playSound(res.music[dropSoundName[UnityEngine.Random.Range(0,dropSoundName.Length)]]));
 			curAm =  gameState.Instance.tempBlueCrystalls;
 			gameState.Instance.tempBlueCrystalls += amount;
-			prevAmount = gameState.Instance.tempBlueCrystalls;
+			newAmount = gameState.Instance.tempBlueCrystalls;
 			// Crystals also raise stats: blue gives +1 sword and +1 heart, red +2 hearts, yellow
 			// +1 sword. Coins change no stat.
 			dungeonManager.use.swordAmount++;
@@ -383,7 +383,7 @@ public class guiController : MonoBehaviour
 			StartCoroutine(soundManager.Instance.playSound(res.music[dropSoundName[UnityEngine.Random.Range(0,dropSoundName.Length)]]));
 			curAm =  gameState.Instance.tempRedCrystalls;
 			gameState.Instance.tempRedCrystalls += amount;
-			prevAmount = gameState.Instance.tempRedCrystalls;
+			newAmount = gameState.Instance.tempRedCrystalls;
 			dungeonManager.use.heartAmount += 2;
 			break;
 			
@@ -391,7 +391,7 @@ public class guiController : MonoBehaviour
 			StartCoroutine(soundManager.Instance.playSound(res.music[dropSoundName[UnityEngine.Random.Range(0,dropSoundName.Length)]]));
 			curAm =  gameState.Instance.tempYellowCrystalls;
 			gameState.Instance.tempYellowCrystalls += amount;
-			prevAmount = gameState.Instance.tempYellowCrystalls;
+			newAmount = gameState.Instance.tempYellowCrystalls;
 			dungeonManager.use.swordAmount ++;
 			break;
 		}
@@ -404,7 +404,7 @@ public class guiController : MonoBehaviour
 			{
 				if(curInformerStack[i].curTYPE == (currencyController.CURTYPE)Enum.Parse(typeof(currencyController.CURTYPE),curType))
 				{
-					curInformerStack[i].amount = prevAmount;
+					curInformerStack[i].amount = newAmount;
 					changed = true;
 					break;
 				}
@@ -416,7 +416,7 @@ public class guiController : MonoBehaviour
 			g.layer = 15;
 			
 			curInformerStack.Add(g.GetComponent<currencyController>());
-			curInformerStack[curInformerStack.Count-1].INI(curAm,prevAmount,curType);
+			curInformerStack[curInformerStack.Count-1].INI(curAm,newAmount,curType);
 			
 			
 			StartCoroutine(showCurrencyStack());
@@ -626,9 +626,9 @@ public class guiController : MonoBehaviour
 			{
 				Ray ray = guiCam.ScreenPointToRay(Input.mousePosition);
 				RaycastHit hit;
-				// 16384 is 1 << 14, so only colliders on layer 14 (the bar cells) are hit. Other
-				// GUI objects on layers 9, 13 and 15 are ignored.
-				if (Physics.Raycast(ray,out hit,Mathf.Infinity,16384)) {
+				// Only colliders on layer 14 (the bar cells) are hit. Other GUI objects on layers 9,
+				// 13 and 15 are ignored.
+				if (Physics.Raycast(ray,out hit,Mathf.Infinity,1 << dungeonManager.guiActionBarId)) {
 					// The collider name must contain an underscore followed by the cell index,
 					// which is used directly as the position in actionBarCells. A name without it
 					// throws here.

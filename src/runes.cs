@@ -510,13 +510,13 @@ public class runes : MonoBehaviour {
 	/// </summary>
 	public void teleport(monster m, List <cellTile> tempTiles){
 		
-		int rndmRunePos = UnityEngine.Random.Range(0, tempTiles.Count);
+		int rndmTileIndex = UnityEngine.Random.Range(0, tempTiles.Count);
 							
-		cellTile teleportPos = tempTiles[rndmRunePos];
+		cellTile teleportPos = tempTiles[rndmTileIndex];
 		
 		m. ChangePosition(teleportPos);
 		
-		playerManager.use.openTilesList.RemoveAt(rndmRunePos);
+		playerManager.use.openTilesList.RemoveAt(rndmTileIndex);
 	}
 	
 	/// <summary>
@@ -571,16 +571,16 @@ public class runes : MonoBehaviour {
 						
 						float atVal = 0.4f;
 						
-						foreach(monster _m in tempDict.Values){
-							if(_m.abilities != monster.ABILITIES.magicResistance){
+						foreach(monster otherMob in tempDict.Values){
+							if(otherMob.abilities != monster.ABILITIES.magicResistance){
 								// With the target at 4 hp, the fractions go 0.4, 0.3, 0.2, then
 								// stay at 0.15, giving 2, 2, 1, 1 damage.
 								totalDamage = Mathf.CeilToInt(m.hp*atVal);
 								atVal-=0.1f;
 								atVal = Mathf.Clamp(atVal, 0.15f, 0.5f);
-								_m.hp -= totalDamage; 
-								guiController.use.StartCoroutine(guiController.use.showDamage(_m.transform.position, totalDamage));
-								Instantiate(res.fxs["fx_thunder"], new Vector3(_m.transform.position.x, _m.transform.position.y, -9f), Quaternion.identity);
+								otherMob.hp -= totalDamage; 
+								guiController.use.StartCoroutine(guiController.use.showDamage(otherMob.transform.position, totalDamage));
+								Instantiate(res.fxs["fx_thunder"], new Vector3(otherMob.transform.position.x, otherMob.transform.position.y, -9f), Quaternion.identity);
 							}
 						}
 
