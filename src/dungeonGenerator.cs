@@ -354,8 +354,8 @@ public class dungeonGenerator : MonoBehaviour
 		yield return 0;
 	}
 	
-	public IEnumerator generateQuest(QUESTTYPE typo){
-		switch(typo){
+	public IEnumerator generateQuest(QUESTTYPE questType){
+		switch(questType){
 		case QUESTTYPE.findRelic:
 			//find ancient relic to unlock treasures;
 			for(int i = 0; i <1; i++){

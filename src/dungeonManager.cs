@@ -79,17 +79,17 @@ public class dungeonManager : MonoBehaviour {
         get { return gameState.Instance.hp; }
         set
         {
-            int heartTemp = gameState.Instance.hp;
+            int previousHp = gameState.Instance.hp;
             // Health is kept between 0 and 9990; a heal that would pass the cap is cut to 9990.
             gameState.Instance.hp = Mathf.Clamp(value, 0, 9990);
             // The blood splash compares against the unclamped value, while the hurt animation and
             // sound below compare against the stored, clamped one.
-            if (heartTemp > value)
+            if (previousHp > value)
             {
                 StartCoroutine(bloodSplash());
             }
             StartCoroutine(guiController.use.addValueHandler(gameState.Instance.hp, guiController.valTYPE.hearts));
-            if (heartTemp > gameState.Instance.hp)
+            if (previousHp > gameState.Instance.hp)
             {
                 StartCoroutine(gameState.Instance.hScript.blink(new Color(0.7f, 0.7f, 0.7f, 1), 0.1f));
                 StartCoroutine(gameState.Instance.hScript.PlayAnim(hero.ANIMTYPE._Hurt));
@@ -169,8 +169,8 @@ public class dungeonManager : MonoBehaviour {
     
     public void GameOver() {
         // Guards against running the game-over broadcast more than once.
-        if (overTemp) return;
-        overTemp = true;
+        if (gameOverStarted) return;
+        gameOverStarted = true;
         // The highest dungeon reached is only raised, never lowered.
         if(gameState.Instance.currentDungeonLevel<gameState.Instance.tempDungeonNum)gameState.Instance.currentDungeonLevel = gameState.Instance.tempDungeonNum;
         Messenger.Broadcast("calculateOver");
@@ -187,11 +187,11 @@ public class dungeonManager : MonoBehaviour {
         StartCoroutine(tween.use.colorChange(bgSplash, normalSplashColor, 0.1f));
         yield return 0;
     }
-    public void pauseHandler(bool _act){
-        isGamePaused = _act;
+    public void pauseHandler(bool paused){
+        isGamePaused = paused;
     }
 
-    private bool overTemp;
+    private bool gameOverStarted;
 
     public int _arenaKilled;
     public int arenaKilled
@@ -341,8 +341,7 @@ public class dungeonManager : MonoBehaviour {
     /// </summary>
     IEnumerator checkEnemies() {
         yield return 0;
-        int val= use.allMobs.Count;
-        if (killedEnemies == val)
+        if (killedEnemies == use.allMobs.Count)
         {
             enemiesKilled();
             // Set after the reward is shown; because the setter runs again, challengeKilledEnemies
