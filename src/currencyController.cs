@@ -201,7 +201,7 @@ public class currencyController : MonoBehaviour
 		float t = 0;
 		// This local shadows the public timer field, which is not updated here.
 		float timer = 0;
-		int _a = 0;
+		int shown = 0;
 		
 		// Counts from currentValue up or down to amount over about one second, then holds for
 		// 0.5 s. With amount 0 the count is skipped and only the hold runs.
@@ -210,23 +210,23 @@ public class currencyController : MonoBehaviour
 		if (curText != null)
 		{
 			// run amount to end value
-			if (_a != amount) 
+			if (shown != amount) 
 			{
 				t += Time.deltaTime * 1f;
 				// The Lerp target is amount itself, so amount must be the final total to show,
 				// e.g. 100 to 250 shows 175 at t 0.5. CeilToInt lands exactly on amount once t
 				// reaches 1.
-				_a = Mathf.CeilToInt(Mathf.Lerp(currentValue, amount, t));
+				shown = Mathf.CeilToInt(Mathf.Lerp(currentValue, amount, t));
 				
-				curText.text = "" + _a;
+				curText.text = "" + shown;
 				curText.Commit();                                                                           // show it
 			}
 			// start timer
-			else if (_a == amount) 
+			else if (shown == amount) 
 			{
 				timer += Time.deltaTime * 1f;
 				t = 0;
-				currentValue = _a; 
+				currentValue = shown; 
 				// because currency popup destroying 
 				// and new popup spawned we should save last value in vault 
 			}

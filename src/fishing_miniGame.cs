@@ -169,7 +169,7 @@ public class fishing_miniGame : MonoBehaviour {
 	
 	IEnumerator coWave() {
 		float size = Random.Range(1.1f, levels[levelNum][0]);
-		float tempSize = -1f;
+		float lastSize = -1f;
 		bool badAttemp = false;
 		while (true) {
 			if (pressed) yield return 0;
@@ -180,15 +180,15 @@ public class fishing_miniGame : MonoBehaviour {
 				size = 0.8f;
 			} else {
 				// The new size must differ from the last one by at least 1. Example: after 2.0,
-				// only 3.0 up to the border qualifies. On the first pass tempSize is -1, so any
+				// only 3.0 up to the border qualifies. On the first pass lastSize is -1, so any
 				// size is accepted.
-				while ((size < tempSize+1f) && (tempSize-1f < size)) {
+				while ((size < lastSize+1f) && (lastSize-1f < size)) {
 					size = Random.Range(1.10f, levels[levelNum][0]);
 					badAttemp = false;
 				}
 			}
 			yield return StartCoroutine(ScaleSprite(circle, size, levels[levelNum][2]));
-			tempSize = size;
+			lastSize = size;
 			// Only the forced 0.8 size falls below 0.9, so this is the hookable window.
 			if (size < 0.9f) {
 				fishSprite.spriteId = fishSprite.GetSpriteIdByName("fishActive");

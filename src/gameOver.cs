@@ -86,8 +86,8 @@ public class gameOver : MonoBehaviour {
 	 Quaternion.identity) as GameObject, "Uploading score...", "uploadScoreToFacebook");
 	Messenger.Broadcast<bool>("gamePaused", true);
 	
-	string txtID = "My score in Dungelot: " + score  + "\n I have survived " + gameState.Instance.tempDungeonNum + " dungeons!";
-	Facebook.instance.postMessageWithLinkAndLinkToImage(txtID, "http://www.game-site.example", "Dungelot", "http://www.game-site.example/img/" + res.facebookHero_dict[hID].picID,
+	string message = "My score in Dungelot: " + score  + "\n I have survived " + gameState.Instance.tempDungeonNum + " dungeons!";
+	Facebook.instance.postMessageWithLinkAndLinkToImage(message, "http://www.game-site.example", "Dungelot", "http://www.game-site.example/img/" + res.facebookHero_dict[hID].picID,
 		"Dungelot is a fun casual roguelike that plays almost like a strategic Advent Calendar. Flip over tiles to reveal amazing treasures or deadly monsters in your search for the key to exit the level. While your eventual demise is all but guaranteed, you can use your loot from previous runs to build up your characters and ensure each run can be at least a little deeper.", completionHandler);
 	
 		yield return 0;
@@ -146,18 +146,18 @@ public class gameOver : MonoBehaviour {
 	IEnumerator coShow(int amount, tk2dTextMesh txt, string text) {
 		float t = 0.0f;
 		float timer = 0.0f;
-		int _a = 0;
+		int shown = 0;
 		GameObject o = soundManager.Instance.playSound(res.music["coins_1"],true);
 		while(timer < 0.5f) {
 			if (pointText != null) {
-				if (_a < amount) {
+				if (shown < amount) {
 					t += Time.deltaTime * 1f;
 					// Counts up over about one second, then holds the final value for 0.5 seconds
 					// before the loop ends.
-					_a = Mathf.CeilToInt(Mathf.Lerp(0, amount, t));
-					txt.text = text + "\n^0" + _a;
+					shown = Mathf.CeilToInt(Mathf.Lerp(0, amount, t));
+					txt.text = text + "\n^0" + shown;
 					txt.Commit();
-				} else if (_a == amount) {
+				} else if (shown == amount) {
 					timer += Time.deltaTime * 1f;
 					t = 0f;
 				}
@@ -205,12 +205,12 @@ public class gameOver : MonoBehaviour {
 	private miniAchievement getBest() {
 		// Starting at -1 lets a zero-price achievement be picked. On equal prices the first one
 		// met is kept. An empty list returns null.
-		int rez = -1;
+		int bestPrice = -1;
 		miniAchievement ach = null;
 		string key	= null;
 		foreach (miniAchievement ma in dungeonManager.use.miniAchievementList.Values) {
-			if (ma.price > rez) {
-			rez = ma.price;
+			if (ma.price > bestPrice) {
+			bestPrice = ma.price;
 			ach = ma;
 			key = ma.id;
 			}

@@ -118,8 +118,7 @@ public class notifyMenu_infoSkillMenu : MonoBehaviour {
 
 	void showInfoText()
 	{
-		string info = rewriteText(skill.description);
-		text_info.text = info;
+		text_info.text = rewriteText(skill.description);
 		text_info.Commit();
 
 		text_coins.text = skill.cost.ToString();
@@ -128,15 +127,15 @@ public class notifyMenu_infoSkillMenu : MonoBehaviour {
 
 	// parse info text for skill (embedded method)
 
-	string rewriteText(string temp)
+	string rewriteText(string description)
 	{
 
 		// Height is 35 units per line of the raw description, before placeholders are replaced,
 		// e.g. 3 lines gives 105.
-		int lines = CountLinesInString(temp);                               // lines for resize sprite background
+		int lines = CountLinesInString(description);                               // lines for resize sprite background
 		bg.dimensions = new Vector2(bg.dimensions.x, lines * 35);            // resize sprite background
 
-		StringBuilder sb = new StringBuilder(temp);
+		StringBuilder sb = new StringBuilder(description);
 		sb.Replace("$Name", skill.skillName);                               // skill name
 		sb.Replace("$level", "[" + skill.level + "]");                      // skill level
 		sb.Replace("$value", skill.val + "%");                              // skill val
@@ -167,10 +166,10 @@ public class notifyMenu_infoSkillMenu : MonoBehaviour {
 	{
 		// The charge uses the same formula as skill.cost (set below), so the price shown matches
 		// what is taken, e.g. modifier 50 at level 2 costs 100.
-		int costModifier = skill.costModifier * skill.level;
-		if (gameState.Instance.coins < costModifier)                        // if there are not enough coins
+		int cost = skill.costModifier * skill.level;
+		if (gameState.Instance.coins < cost)                        // if there are not enough coins
 		{
-			GameObject obj = Instantiate((GameObject) res.menus["noteMenu_message"], new Vector3(960, 480, -5), Quaternion.identity) as GameObject;
+			GameObject obj = Instantiate(res.menus["noteMenu_message"], new Vector3(960, 480, -5), Quaternion.identity) as GameObject;
 			obj.GetComponent<notifyMenu_message>().SetMessage("Not enougth \n coins.");
 			return;
 		}
@@ -179,8 +178,8 @@ public class notifyMenu_infoSkillMenu : MonoBehaviour {
 		
 		// Both totals are computed before coins is reduced on the next line, so the counter
 		// receives the old and new values.
-		gameState.Instance.StartCoroutine(gameState.Instance.counter(gameState.Instance.coins - costModifier, chooseHeroMenu.use.text_playerCoins, gameState.Instance.coins, new Vector2(0.8f, 1f)));
-		gameState.Instance.coins -= costModifier;
+		gameState.Instance.StartCoroutine(gameState.Instance.counter(gameState.Instance.coins - cost, chooseHeroMenu.use.text_playerCoins, gameState.Instance.coins, new Vector2(0.8f, 1f)));
+		gameState.Instance.coins -= cost;
 		PlayerPrefs.SetInt("coins", gameState.Instance.coins);				// save coins amount
 		// Level is raised first, so the loops below run level-1 extra additions.
 		skill.level += 1;
