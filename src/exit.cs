@@ -68,8 +68,8 @@ public class exit : baseObject {
 		if (!doorClosed) {
 			Messenger.CoBroadcast("menu_dungeonPassed");
 		} else if (!GameObject.Find("keyNoteMenu")) {
-			GameObject _exitMenuPrefab = Resources.Load("noteMenus/menu_keyInfo") as GameObject;
-		    Instantiate(_exitMenuPrefab, new Vector3(320, 480, -5), Quaternion.identity);     
+			GameObject keyInfoMenuPrefab = Resources.Load("noteMenus/menu_keyInfo") as GameObject;
+		    Instantiate(keyInfoMenuPrefab, new Vector3(320, 480, -5), Quaternion.identity);     
 		}
 		yield return 0;
 	}

@@ -20,9 +20,9 @@ public class lootBag : baseObject {
 		yield return StartCoroutine(animClickGlow());
 
 		List<string> keys = new List<string>(res.items_loot.Keys);
-		item_loot o = res.items_loot[keys[Random.Range(0, keys.Count)]];
+		item_loot original = res.items_loot[keys[Random.Range(0, keys.Count)]];
 		// the player's copy, as monsters give it
-		item_loot _item = new item_loot(o.nameID, o.sprID, o.descriptionID, o.quantity.ToString(), o.type.ToString(), o.isCastable, o.salvageCost, o.salvage_type.ToString(), o.loot_type.ToString(), o.durability, o.damageValue);
+		item_loot _item = new item_loot(original.nameID, original.sprID, original.descriptionID, original.quantity.ToString(), original.type.ToString(), original.isCastable, original.salvageCost, original.salvage_type.ToString(), original.loot_type.ToString(), original.durability, original.damageValue);
 
 		if (!hasRoom(_item)) {
 			guiController.use.StartCoroutine(guiController.use.showTextSplash(transform.position, "No room"));

@@ -78,7 +78,7 @@ public class rateManager : MonoBehaviour {
 			return;
 
 		// show popup
-		Instantiate((GameObject)res.menus["notify_loginFacebook"], new Vector3(320, 480, 0), Quaternion.identity);
+		Instantiate(res.menus["notify_loginFacebook"], new Vector3(320, 480, 0), Quaternion.identity);
 	
 	}
 
@@ -99,7 +99,7 @@ public class rateManager : MonoBehaviour {
 
 		// else - if count of games reached 30
 		gameCounts = -1;
-		Instantiate((GameObject) res.menus["notify_rate_app"], new Vector3(320, 480, 0), Quaternion.identity);
+		Instantiate(res.menus["notify_rate_app"], new Vector3(320, 480, 0), Quaternion.identity);
 
 	}
 

@@ -133,7 +133,7 @@ public class slotScript : baseObject
 
 			case OBJECTS.trap:
 				Instantiate(res.fxs["skull"], new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, -9), Quaternion.identity);
-				// Uses ceil, so dungeon 5 costs 1 + 2 = 3 hearts; c_trap rounds down instead and
+				// Uses ceil, so dungeon 5 costs 1 + 2 = 3 hearts; trap rounds down instead and
 				// costs 2 for the same depth.
 				int val = 1 + Mathf.CeilToInt(gameState.Instance.tempDungeonNum * 0.25f);
 				dungeonManager.use.heartAmount -= val;
